@@ -4,7 +4,7 @@ using QFramework;
 /// <summary>
 /// Atlas lookups are cached by name for the singleton's lifetime, including failed ones.
 /// </summary>
-public class AtlasManager : Singleton<AtlasManager>
+public class AtlasManager : LORSAFEN.Singleton<AtlasManager>
 {
     private Dictionary<string, Atlas> dic_AllAtlas;
     private Dictionary<string, Sprite> dic_AllSprite;

@@ -5,7 +5,7 @@ using QFramework;
 /// Thin wrapper over one ResLoader; passing assetName loads from that named bundle, otherwise by
 /// asset name alone.
 /// </summary>
-public class ResourcesManager : Singleton<ResourcesManager>
+public class ResourcesManager : LORSAFEN.Singleton<ResourcesManager>
 {
     private ResLoader Loader;
     private ResourcesManager() {

@@ -3,7 +3,6 @@ using QFramework;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using MyDebug;
 using LORSAFEN.Extension;
 namespace QFramework.Example
 {

@@ -1,4 +1,3 @@
-using MyDebug;
 using QFramework;
 using System.Collections;
 using System.Collections.Generic;

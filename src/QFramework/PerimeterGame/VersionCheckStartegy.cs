@@ -5,7 +5,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.Networking;
 using System.IO;
-using FP_Tools;
 using LitJson;
 namespace QFramework.PerimeterGame
 {

@@ -1,0 +1,257 @@
+// The host's part that Unity plays: builds the scene's one object, runs the player loop and takes typed commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using QFramework.PerimeterGame;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Host
+{
+    // Every line the host itself prints starts with this, so it stands apart from the game's log.
+    public const string Prefix = "> ";
+
+    // Loads the scene: one object holding GameLogic (disabled), VersionCheck,
+    // UmengAndroidLifeCycleCallBack and MyDebug. Nothing runs until the loop is run.
+    public static GameObject Start(bool offline, string persistent)
+    {
+        Engine.Reset(persistent);
+        // --offline wins; else the engine's default (env UNITY_OFFLINE) holds, also after an offline run.
+        Engine.InternetReachable = !offline && Environment.GetEnvironmentVariable("UNITY_OFFLINE") != "1";
+        GameObject scene = new GameObject("GameLogic");
+        scene.SetActive(false);
+        GameLogic gameLogic = scene.AddComponent<GameLogic>();
+        gameLogic.enabled = false;
+        scene.AddComponent<VersionCheck>();
+        scene.AddComponent<UmengAndroidLifeCycleCallBack>();
+        scene.AddComponent<MyDebug>();
+        scene.SetActive(true);
+        return scene;
+    }
+
+    // The QFramework UI root, once the game has made it; null before.
+    public static Transform UIRoot()
+    {
+        if (GameLogic.Instance == null || GameLogic.Instance.Cls_UIManager == null)
+        {
+            return null;
+        }
+        return GameLogic.Instance.Cls_UIManager.RootCanvas.transform;
+    }
+
+    // An object by its path under the UI root, else by a path that starts at a scene root.
+    public static GameObject Find(string path)
+    {
+        path = path.Trim().Trim('/');
+        Transform uiRoot = UIRoot();
+        if (uiRoot != null)
+        {
+            Transform found = uiRoot.Find(path);
+            if (found != null)
+            {
+                return found.gameObject;
+            }
+        }
+        int slash = path.IndexOf('/');
+        string rootName = slash < 0 ? path : path.Substring(0, slash);
+        foreach (GameObject root in Engine.SceneObjects)
+        {
+            if (root == null || root.name != rootName)
+            {
+                continue;
+            }
+            if (slash < 0)
+            {
+                return root;
+            }
+            Transform found = root.transform.Find(path.Substring(slash + 1));
+            if (found != null)
+            {
+                return found.gameObject;
+            }
+        }
+        return null;
+    }
+
+    // The screen: each active object under the UI root by path, with its text, toggle and sprite.
+    public static List<string> Show()
+    {
+        List<string> lines = new List<string>();
+        Transform uiRoot = UIRoot();
+        if (uiRoot == null)
+        {
+            lines.Add("(no UI yet)");
+            return lines;
+        }
+        for (int i = 0; i < uiRoot.childCount; i++)
+        {
+            AddShown(uiRoot.GetChild(i), "", lines);
+        }
+        return lines;
+    }
+
+    private static void AddShown(Transform node, string parentPath, List<string> lines)
+    {
+        if (!node.gameObject.activeSelf)
+        {
+            return;
+        }
+        string path = parentPath.Length == 0 ? node.name : parentPath + "/" + node.name;
+        StringBuilder line = new StringBuilder(path);
+        Text text = node.GetComponent<Text>();
+        if (text != null)
+        {
+            line.Append(" text=\"").Append((text.text ?? "").Replace("\n", "\\n")).Append('"');
+        }
+        Toggle toggle = node.GetComponent<Toggle>();
+        if (toggle != null)
+        {
+            line.Append(toggle.isOn ? " toggle=on" : " toggle=off");
+        }
+        Image image = node.GetComponent<Image>();
+        if (image != null)
+        {
+            line.Append(" sprite=").Append(image.sprite != null ? image.sprite.name : "(none)");
+        }
+        lines.Add(line.ToString());
+        for (int i = 0; i < node.childCount; i++)
+        {
+            AddShown(node.GetChild(i), path, lines);
+        }
+    }
+
+    public static List<string> Prefs()
+    {
+        List<string> lines = new List<string>();
+        foreach (var pair in PlayerPrefs.All)
+        {
+            lines.Add(pair.Key + "=" + pair.Value);
+        }
+        return lines;
+    }
+
+    // Runs one typed command; its output goes to output. Returns false when the host should stop.
+    public static bool Execute(string line, List<string> output)
+    {
+        line = line.Trim();
+        if (line.Length == 0)
+        {
+            return true;
+        }
+        int space = line.IndexOf(' ');
+        string command = space < 0 ? line : line.Substring(0, space);
+        string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+        switch (command)
+        {
+            case "wait":
+                float seconds;
+                if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) || seconds < 0)
+                {
+                    output.Add("usage: wait SECONDS");
+                    break;
+                }
+                Engine.Run(seconds);
+                break;
+            case "click":
+                GameObject clicked = Find(rest);
+                if (clicked == null)
+                {
+                    output.Add("not found: " + rest);
+                }
+                else if (!HostInput.Click(clicked))
+                {
+                    output.Add("not clickable: " + rest);
+                }
+                break;
+            case "drag":
+                string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                float dx, dy;
+                if (parts.Length < 3
+                    || !float.TryParse(parts[parts.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+                    || !float.TryParse(parts[parts.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+                {
+                    output.Add("usage: drag PATH DX DY");
+                    break;
+                }
+                string dragPath = string.Join(" ", parts, 0, parts.Length - 2);
+                GameObject dragged = Find(dragPath);
+                if (dragged == null)
+                {
+                    output.Add("not found: " + dragPath);
+                }
+                else if (!HostInput.Drag(dragged, new Vector2(dx, dy)))
+                {
+                    output.Add("not draggable: " + dragPath);
+                }
+                break;
+            case "show":
+                output.AddRange(Show());
+                break;
+            case "prefs":
+                output.AddRange(Prefs());
+                break;
+            case "pause":
+                Engine.ApplicationPause(true);
+                break;
+            case "resume":
+                Engine.ApplicationPause(false);
+                break;
+            case "quit":
+                Engine.ApplicationQuit();
+                return false;
+            default:
+                output.Add("unknown command: " + command + " (wait, click, drag, show, prefs, pause, resume, quit)");
+                break;
+        }
+        return true;
+    }
+}
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        bool offline = false;
+        string persistent = null;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--offline")
+            {
+                offline = true;
+            }
+            else if (args[i] == "--persistent" && i + 1 < args.Length)
+            {
+                persistent = Path.GetFullPath(args[++i]);
+            }
+            else
+            {
+                Console.Error.WriteLine("usage: Example [--offline] [--persistent DIR]");
+                return 2;
+            }
+        }
+        Host.Start(offline, persistent);
+        string line;
+        List<string> output = new List<string>();
+        bool going = true;
+        while (going && (line = Console.ReadLine()) != null)
+        {
+            output.Clear();
+            try
+            {
+                going = Host.Execute(line, output);
+            }
+            catch (Exception e)
+            {
+                output.Add("error: " + e);
+            }
+            foreach (string outLine in output)
+            {
+                Console.WriteLine(Host.Prefix + outLine);
+            }
+        }
+        return 0;
+    }
+}

@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace QFramework.Example
+{
+    public class UITipsData : UIPanelData
+    {
+    }
+
+    /// <summary>
+    /// Short tips over the game: each new tip shows at Rt_TipsRoot and pushes the shown ones up;
+    /// a tip fades on its own and comes back to the pool.
+    /// </summary>
+    public class UITips : UIPanel
+    {
+        [SerializeField]
+        public RectTransform Rt_TipsRoot;
+        [SerializeField]
+        public TipsShow TipsItem;
+
+        public const string NAME = "UITips";
+
+        private LORSAFEN.MonoObjectPool<TipsShow> mTipsPool;
+        private List<TipsShow> mShowList = new List<TipsShow>();
+        private int mTipsId;
+
+        protected override void ProcessMsg(int eventId, QMsg msg)
+        {
+        }
+
+        protected override void OnInit(IUIData uiData)
+        {
+            mData = uiData as UITipsData ?? new UITipsData();
+            // The template stays hidden; every tip is a copy of it under the tips root.
+            TipsItem.gameObject.SetActive(false);
+            mTipsPool = new LORSAFEN.MonoObjectPool<TipsShow>(() =>
+            {
+                var go = Instantiate(TipsItem.gameObject, Rt_TipsRoot);
+                return go.GetComponent<TipsShow>();
+            }, item =>
+            {
+                item.b_isActive = false;
+                item.gameObject.SetActive(false);
+            });
+        }
+
+        /// <summary>
+        /// Shows text as a new tip; the tips already shown move up one place, the oldest of three
+        /// goes away.
+        /// </summary>
+        public void FnPopupTips(string text)
+        {
+            // A copy, because a tip pushed past the top recycles itself and leaves the list.
+            var shown = new List<TipsShow>(mShowList);
+            for (int i = 0; i < shown.Count; i++)
+            {
+                shown[i].ChangeType();
+            }
+
+            var tips = mTipsPool.Allocate();
+            tips.cls_TipsControl = this;
+            tips.n_id = ++mTipsId;
+            tips.transform.SetAsLastSibling();
+            tips.Init();
+            tips.Show(text);
+            mShowList.Add(tips);
+        }
+
+        /// <summary>
+        /// Takes the tip with that id back into the pool; an id no longer shown is ignored.
+        /// </summary>
+        public void FnRecycleTips(int id)
+        {
+            var tips = mShowList.Find(x => x.n_id == id);
+            if (tips == null)
+            {
+                return;
+            }
+
+            mShowList.Remove(tips);
+            mTipsPool.Recycle(tips);
+        }
+
+        protected override void OnOpen(IUIData uiData)
+        {
+        }
+
+        protected override void OnShow()
+        {
+        }
+
+        protected override void OnHide()
+        {
+        }
+
+        protected override void OnClose()
+        {
+        }
+
+        protected override void OnBeforeDestroy()
+        {
+            base.OnBeforeDestroy();
+            mShowList.Clear();
+            if (mTipsPool != null)
+            {
+                mTipsPool.Dispose();
+                mTipsPool = null;
+            }
+        }
+
+        private UITipsData mPrivateData = null;
+
+        public UITipsData mData
+        {
+            get
+            {
+                return mPrivateData ?? (mPrivateData = new UITipsData());
+            }
+            set
+            {
+                mUIData = value;
+                mPrivateData = value;
+            }
+        }
+
+        protected override void ClearUIComponents()
+        {
+            Rt_TipsRoot = null;
+            TipsItem = null;
+
+            mData = null;
+        }
+    }
+}

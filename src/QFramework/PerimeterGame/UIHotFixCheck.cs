@@ -1,0 +1,100 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace QFramework.PerimeterGame
+{
+    public class UIHotFixCheckData : UIPanelData
+    {
+        public string Str_ServerVersion;
+        public string Str_LocalVersion;
+        public Action OnOk;
+        public Action OnCancel;
+    }
+
+    /// <summary>
+    /// Asks whether to download a newer version: shows both versions; OK and Cancel run the
+    /// caller's actions.
+    /// </summary>
+    public class UIHotFixCheck : UIPanel
+    {
+        [SerializeField]
+        public Text Txt_LocalVersion;
+        [SerializeField]
+        public Text Txt_ServerVersion;
+        [SerializeField]
+        public Image Btn_Ok;
+        [SerializeField]
+        public Image Btn_Cancel;
+
+        public const string NAME = "UIHotFixCheck";
+
+        protected override void ProcessMsg(int eventId, QMsg msg)
+        {
+        }
+
+        protected override void OnInit(IUIData uiData)
+        {
+            mData = uiData as UIHotFixCheckData ?? new UIHotFixCheckData();
+            // No click sound: the audio manager does not exist yet while versions are checked.
+            Btn_Ok.AddOnClick(go =>
+            {
+                if (mData.OnOk != null)
+                {
+                    mData.OnOk();
+                }
+            }, false);
+            Btn_Cancel.AddOnClick(go =>
+            {
+                if (mData.OnCancel != null)
+                {
+                    mData.OnCancel();
+                }
+            }, false);
+        }
+
+        protected override void OnOpen(IUIData uiData)
+        {
+            mData = uiData as UIHotFixCheckData ?? new UIHotFixCheckData();
+            Txt_LocalVersion.text = mData.Str_LocalVersion;
+            Txt_ServerVersion.text = mData.Str_ServerVersion;
+        }
+
+        protected override void OnShow()
+        {
+        }
+
+        protected override void OnHide()
+        {
+        }
+
+        protected override void OnClose()
+        {
+        }
+
+        private UIHotFixCheckData mPrivateData = null;
+
+        public UIHotFixCheckData mData
+        {
+            get
+            {
+                return mPrivateData ?? (mPrivateData = new UIHotFixCheckData());
+            }
+            set
+            {
+                mUIData = value;
+                mPrivateData = value;
+            }
+        }
+
+        protected override void ClearUIComponents()
+        {
+            Txt_LocalVersion = null;
+            Txt_ServerVersion = null;
+            Btn_Ok = null;
+            Btn_Cancel = null;
+
+            mData = null;
+        }
+    }
+}

@@ -1,0 +1,52 @@
+// Stand-in for the QFramework extension methods the game calls: paths, null checks, casts, instantiate, enable, activate.
+using System.IO;
+using UnityEngine;
+
+namespace QFramework
+{
+    public static class IOExtension
+    {
+        public static string CombinePath(this string selfPath, string toCombinePath)
+        {
+            return Path.Combine(selfPath, toCombinePath);
+        }
+    }
+
+    public static class ObjectExtension
+    {
+        public static bool IsNull<T>(this T selfObj) where T : class
+        {
+            Object unityObject = selfObj as Object;
+            if (!ReferenceEquals(unityObject, null))
+            {
+                return unityObject == null;
+            }
+            return selfObj == null;
+        }
+
+        public static T As<T>(this object selfObj) where T : class
+        {
+            return selfObj as T;
+        }
+
+        public static T Instantiate<T>(this T selfObj) where T : Object
+        {
+            return Object.Instantiate(selfObj);
+        }
+    }
+
+    public static class BehaviourExtension
+    {
+        public static T Enable<T>(this T selfBehaviour) where T : Behaviour
+        {
+            selfBehaviour.enabled = true;
+            return selfBehaviour;
+        }
+
+        public static T SetActive<T>(this T selfComponent, bool active) where T : Component
+        {
+            selfComponent.gameObject.SetActive(active);
+            return selfComponent;
+        }
+    }
+}

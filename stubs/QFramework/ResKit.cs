@@ -1,0 +1,169 @@
+// Stand-in for QFramework ResKit: ResMgr, ResLoader (sync, batched async) over Resources.Load, and the ResKit/ILKit switches.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace QFramework
+{
+    public static class ResKit
+    {
+        public static bool LoadResFromStreammingAssetsPath = true;
+
+        static ResKit()
+        {
+            Engine.Resetting += () => LoadResFromStreammingAssetsPath = true;
+        }
+    }
+
+    public static class ILKit
+    {
+        public static bool LoadDLLFromStreammingAssetsPath = true;
+
+        static ILKit()
+        {
+            Engine.Resetting += () => LoadDLLFromStreammingAssetsPath = true;
+        }
+    }
+
+    public static class ResMgr
+    {
+        internal static bool IsInited;
+
+        static ResMgr()
+        {
+            Engine.Resetting += () => IsInited = false;
+        }
+
+        // Assets come from Resources/ here, so there is no bundle table to read.
+        public static void Init()
+        {
+            IsInited = true;
+        }
+    }
+
+    public interface IRes
+    {
+        Object Asset { get; }
+    }
+
+    internal class Res : IRes
+    {
+        public string AssetName;
+        public Object Asset { get; set; }
+    }
+
+    public class ResLoader
+    {
+        private class LoadTask
+        {
+            public string AssetName;
+            public Action<bool, IRes> Listener;
+        }
+
+        private readonly List<Res> mLoaded = new List<Res>();
+        private readonly List<LoadTask> mWaiting = new List<LoadTask>();
+
+        public static ResLoader Allocate()
+        {
+            return new ResLoader();
+        }
+
+        // "Resources/Prefabs/X" is Resources.Load("Prefabs/X"); a bare name is loaded as given.
+        private static string ToResourcesPath(string assetName)
+        {
+            const string prefix = "Resources/";
+            if (assetName.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+            {
+                return assetName.Substring(prefix.Length);
+            }
+            return assetName;
+        }
+
+        private T Load<T>(string assetName) where T : Object
+        {
+            T asset = Resources.Load<T>(ToResourcesPath(assetName));
+            if (asset == null)
+            {
+                Debug.LogWarning("ResLoader: no asset " + assetName);
+                return null;
+            }
+            mLoaded.Add(new Res { AssetName = assetName, Asset = asset });
+            return asset;
+        }
+
+        public T LoadSync<T>(string assetName) where T : Object
+        {
+            return Load<T>(assetName);
+        }
+
+        // The bundle name is kept for the callers' shape; every asset comes from Resources/.
+        public T LoadSync<T>(string ownerBundle, string assetName) where T : Object
+        {
+            return Load<T>(assetName);
+        }
+
+        public Sprite LoadSprite(string spriteName)
+        {
+            return Load<Sprite>(spriteName);
+        }
+
+        public Sprite LoadSprite(string bundleName, string spriteName)
+        {
+            return Load<Sprite>(spriteName);
+        }
+
+        public void Add2Load(string assetName, Action<bool, IRes> listener = null, bool lastOrder = true)
+        {
+            LoadTask task = new LoadTask { AssetName = assetName, Listener = listener };
+            if (lastOrder)
+            {
+                mWaiting.Add(task);
+            }
+            else
+            {
+                mWaiting.Insert(0, task);
+            }
+        }
+
+        public void Add2Load(List<string> assetNames)
+        {
+            foreach (string assetName in assetNames)
+            {
+                Add2Load(assetName);
+            }
+        }
+
+        // The waiting assets load on the next frame, each listener called, then listener.
+        public void LoadAsync(Action listener = null)
+        {
+            List<LoadTask> tasks = new List<LoadTask>(mWaiting);
+            mWaiting.Clear();
+            UniRx.HiddenRunner.Run(LoadLater(tasks, listener));
+        }
+
+        private IEnumerator LoadLater(List<LoadTask> tasks, Action listener)
+        {
+            yield return null;
+            foreach (LoadTask task in tasks)
+            {
+                Object asset = Load<Object>(task.AssetName);
+                if (task.Listener != null)
+                {
+                    task.Listener(asset != null, new Res { AssetName = task.AssetName, Asset = asset });
+                }
+            }
+            if (listener != null)
+            {
+                listener();
+            }
+        }
+
+        public void Recycle2Cache()
+        {
+            mLoaded.Clear();
+            mWaiting.Clear();
+        }
+    }
+}

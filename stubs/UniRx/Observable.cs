@@ -1,0 +1,142 @@
+// Stand-in for UniRx: an observable made from a coroutine, run on a hidden runner, telling its subscriber once when it ends.
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace UniRx
+{
+    public struct Unit
+    {
+        public static readonly Unit Default = new Unit();
+    }
+
+    public static class Observable
+    {
+        public static IObservable<Unit> FromCoroutine(Func<IEnumerator> coroutine)
+        {
+            return new CoroutineObservable(coroutine);
+        }
+    }
+
+    public static class ObservableExtensions
+    {
+        public static IDisposable Subscribe<T>(this IObservable<T> source)
+        {
+            return source.Subscribe(new ActionObserver<T>(null));
+        }
+
+        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext)
+        {
+            return source.Subscribe(new ActionObserver<T>(onNext));
+        }
+    }
+
+    internal class ActionObserver<T> : IObserver<T>
+    {
+        private readonly Action<T> mOnNext;
+
+        public ActionObserver(Action<T> onNext)
+        {
+            mOnNext = onNext;
+        }
+
+        public void OnNext(T value)
+        {
+            if (mOnNext != null)
+            {
+                mOnNext(value);
+            }
+        }
+
+        public void OnError(Exception error)
+        {
+            Debug.LogError(error);
+        }
+
+        public void OnCompleted()
+        {
+        }
+    }
+
+    // Each subscription starts the coroutine anew; disposing it stops the coroutine.
+    internal class CoroutineObservable : IObservable<Unit>
+    {
+        private readonly Func<IEnumerator> mCoroutine;
+
+        public CoroutineObservable(Func<IEnumerator> coroutine)
+        {
+            mCoroutine = coroutine;
+        }
+
+        public IDisposable Subscribe(IObserver<Unit> observer)
+        {
+            Subscription subscription = new Subscription();
+            subscription.Routine = HiddenRunner.Run(Wrap(mCoroutine(), observer, subscription));
+            return subscription;
+        }
+
+        private static IEnumerator Wrap(IEnumerator inner, IObserver<Unit> observer, Subscription subscription)
+        {
+            yield return inner;
+            if (!subscription.Disposed)
+            {
+                observer.OnNext(Unit.Default);
+                observer.OnCompleted();
+            }
+        }
+
+        private class Subscription : IDisposable
+        {
+            public Coroutine Routine;
+            public bool Disposed;
+
+            public void Dispose()
+            {
+                if (Disposed)
+                {
+                    return;
+                }
+                Disposed = true;
+                HiddenRunner.Stop(Routine);
+            }
+        }
+    }
+
+    // A behaviour on an object of its own that runs coroutines for code that has no behaviour.
+    internal class HiddenRunner : MonoBehaviour
+    {
+        private static HiddenRunner mRunner;
+
+        static HiddenRunner()
+        {
+            Engine.Resetting += () => mRunner = null;
+        }
+
+        private static HiddenRunner Runner
+        {
+            get
+            {
+                if (mRunner == null)
+                {
+                    GameObject go = new GameObject("MainThreadDispatcher");
+                    UnityEngine.Object.DontDestroyOnLoad(go);
+                    mRunner = go.AddComponent<HiddenRunner>();
+                }
+                return mRunner;
+            }
+        }
+
+        public static Coroutine Run(IEnumerator routine)
+        {
+            return Runner.StartCoroutine(routine);
+        }
+
+        public static void Stop(Coroutine routine)
+        {
+            if (routine != null && mRunner != null)
+            {
+                mRunner.StopCoroutine(routine);
+            }
+        }
+    }
+}

@@ -1,0 +1,180 @@
+// Stand-in for UnityEngine's PlayerPrefs: key/value pairs kept in PlayerPrefs.json under persistentDataPath, written on every change.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine
+{
+    public static class PlayerPrefs
+    {
+        private static readonly object s_Lock = new object();
+        private static Dictionary<string, object> s_Values;
+        private static string s_File;
+
+        private static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (s_Values == null || s_File != FilePath())
+                {
+                    Reload();
+                }
+                return s_Values;
+            }
+        }
+
+        private static string FilePath()
+        {
+            return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+        }
+
+        internal static void Reload()
+        {
+            lock (s_Lock)
+            {
+                s_File = FilePath();
+                s_Values = new Dictionary<string, object>();
+                if (!File.Exists(s_File))
+                {
+                    return;
+                }
+                try
+                {
+                    JObject json = JObject.Parse(File.ReadAllText(s_File));
+                    foreach (KeyValuePair<string, JToken> pair in json)
+                    {
+                        JToken token = pair.Value;
+                        if (token.Type == JTokenType.Integer)
+                        {
+                            s_Values[pair.Key] = token.Value<int>();
+                        }
+                        else if (token.Type == JTokenType.Float)
+                        {
+                            s_Values[pair.Key] = token.Value<float>();
+                        }
+                        else
+                        {
+                            s_Values[pair.Key] = token.Value<string>();
+                        }
+                    }
+                }
+                catch (Exception e)
+                {
+                    Debug.LogWarning("PlayerPrefs: cannot read " + s_File + ": " + e.Message);
+                }
+            }
+        }
+
+        // Every key with its value, sorted by key (the host's `prefs` command lists them).
+        public static IEnumerable<KeyValuePair<string, object>> All
+        {
+            get
+            {
+                lock (s_Lock)
+                {
+                    List<KeyValuePair<string, object>> list = new List<KeyValuePair<string, object>>(Values);
+                    list.Sort((a, b) => string.CompareOrdinal(a.Key, b.Key));
+                    return list;
+                }
+            }
+        }
+
+        private static void Set(string key, object value)
+        {
+            lock (s_Lock)
+            {
+                Values[key] = value;
+                Save();
+            }
+        }
+
+        private static T Get<T>(string key, T defaultValue)
+        {
+            lock (s_Lock)
+            {
+                object value;
+                if (Values.TryGetValue(key, out value) && value is T)
+                {
+                    return (T)value;
+                }
+                return defaultValue;
+            }
+        }
+
+        public static void SetInt(string key, int value)
+        {
+            Set(key, value);
+        }
+
+        public static void SetFloat(string key, float value)
+        {
+            Set(key, value);
+        }
+
+        public static void SetString(string key, string value)
+        {
+            Set(key, value ?? "");
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            return Get(key, defaultValue);
+        }
+
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            return Get(key, defaultValue);
+        }
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            return Get(key, defaultValue);
+        }
+
+        public static bool HasKey(string key)
+        {
+            lock (s_Lock)
+            {
+                return Values.ContainsKey(key);
+            }
+        }
+
+        public static void DeleteKey(string key)
+        {
+            lock (s_Lock)
+            {
+                if (Values.Remove(key))
+                {
+                    Save();
+                }
+            }
+        }
+
+        public static void DeleteAll()
+        {
+            lock (s_Lock)
+            {
+                Values.Clear();
+                Save();
+            }
+        }
+
+        public static void Save()
+        {
+            lock (s_Lock)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(s_File));
+                JObject json = new JObject();
+                foreach (KeyValuePair<string, object> pair in Values)
+                {
+                    json[pair.Key] = JToken.FromObject(pair.Value);
+                }
+                string temp = s_File + ".tmp";
+                File.WriteAllText(temp, json.ToString(Formatting.Indented));
+                File.Move(temp, s_File, true);
+            }
+        }
+    }
+}

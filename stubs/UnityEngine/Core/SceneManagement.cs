@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.SceneManagement: the game imports the namespace; the single scene is the engine's own (Engine.SceneObjects).
+namespace UnityEngine.SceneManagement
+{
+    internal static class SceneInfo
+    {
+        internal const string ActiveSceneName = "Main";
+    }
+}

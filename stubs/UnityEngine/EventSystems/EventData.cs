@@ -1,0 +1,34 @@
+// Stand-in for UnityEngine.EventSystems' event data: BaseEventData, PointerEventData, AxisEventData.
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem)
+        {
+        }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+
+        public Vector2 position { get; set; }
+
+        public Vector2 pressPosition { get; set; }
+
+        public Vector2 delta { get; set; }
+
+        public GameObject pointerEnter { get; set; }
+
+        public GameObject pointerPress { get; set; }
+    }
+
+    public class AxisEventData : BaseEventData
+    {
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+    }
+}

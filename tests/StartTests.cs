@@ -24,9 +24,9 @@ public class StartTests
         Assert.Equal("v.1.2.0.1", main.PolyphoneLoginItem.Txt_Version.text);
         Assert.Contains(Host.Show(), line => line.EndsWith("text=\"v.1.2.0.1\""));
 
-        AudioSource music = GameLogic.Instance.Cls_AudioManager.transform.Find("Sound_Bg").GetComponent<AudioSource>();
-        Assert.Equal("Audio_BgMain", music.clip.name);
-        Assert.True(music.isPlaying);
+        // The manager adds its own AudioSource beside the one the prefab has.
+        AudioSource[] music = GameLogic.Instance.Cls_AudioManager.transform.Find("Sound_Bg").GetComponents<AudioSource>();
+        Assert.Contains(music, source => source.clip != null && source.clip.name == "Audio_BgMain" && source.isPlaying);
         Assert.NotNull(UIMgr.GetPanel<UITips>());
         Assert.True(PlayerPrefs.HasKey("PolyUm_StartGame"));
     }

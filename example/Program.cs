@@ -42,38 +42,55 @@ public static class Host
         return GameLogic.Instance.Cls_UIManager.RootCanvas.transform;
     }
 
-    // An object by its path under the UI root, else by a path that starts at a scene root.
+    // An object by its path under the UI root, else by a path that starts at a scene root. A
+    // segment `Name#N` is the Nth (from 0) of the children named Name, as Show prints them.
     public static GameObject Find(string path)
     {
-        path = path.Trim().Trim('/');
+        string[] names = path.Trim().Trim('/').Split('/');
         Transform uiRoot = UIRoot();
-        if (uiRoot != null)
-        {
-            Transform found = uiRoot.Find(path);
-            if (found != null)
-            {
-                return found.gameObject;
-            }
-        }
-        int slash = path.IndexOf('/');
-        string rootName = slash < 0 ? path : path.Substring(0, slash);
+        Transform found = uiRoot != null ? Walk(uiRoot, names, 0) : null;
         foreach (GameObject root in Engine.SceneObjects)
         {
-            if (root == null || root.name != rootName)
+            if (found == null && root != null && root.name == names[0])
             {
-                continue;
-            }
-            if (slash < 0)
-            {
-                return root;
-            }
-            Transform found = root.transform.Find(path.Substring(slash + 1));
-            if (found != null)
-            {
-                return found.gameObject;
+                found = names.Length == 1 ? root.transform : Walk(root.transform, names, 1);
             }
         }
-        return null;
+        return found != null ? found.gameObject : null;
+    }
+
+    private static Transform Walk(Transform node, string[] names, int from)
+    {
+        for (int i = from; i < names.Length && node != null; i++)
+        {
+            int mark = names[i].LastIndexOf('#');
+            int skip = 0;
+            string name = mark > 0 && int.TryParse(names[i].Substring(mark + 1), out skip) ? names[i].Substring(0, mark) : names[i];
+            Transform next = null;
+            for (int c = 0; c < node.childCount && next == null; c++)
+            {
+                if (node.GetChild(c).name == name && skip-- == 0)
+                {
+                    next = node.GetChild(c);
+                }
+            }
+            node = next;
+        }
+        return node;
+    }
+
+    // The segment Show prints for a child: its name, with `#N` when earlier siblings share it.
+    private static string Segment(Transform node)
+    {
+        int same = 0;
+        for (int i = 0; i < node.GetSiblingIndex(); i++)
+        {
+            if (node.parent.GetChild(i).name == node.name)
+            {
+                same++;
+            }
+        }
+        return same == 0 ? node.name : node.name + "#" + same;
     }
 
     // The screen: each active object under the UI root by path, with its text, toggle and sprite.
@@ -99,7 +116,7 @@ public static class Host
         {
             return;
         }
-        string path = parentPath.Length == 0 ? node.name : parentPath + "/" + node.name;
+        string path = parentPath.Length == 0 ? node.name : parentPath + "/" + Segment(node);
         StringBuilder line = new StringBuilder(path);
         Text text = node.GetComponent<Text>();
         if (text != null)

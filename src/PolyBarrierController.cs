@@ -95,7 +95,7 @@ public class PolyBarrierController : MonoBehaviour {
                 RotateTimer -= Time.unscaledDeltaTime;
                 if (Mathf.Abs(selfTrans.localEulerAngles.z - EndAngle) <= 0.5f || RotateTimer <= 0)
                 {
-                    selfTrans.localEulerAngles += new Vector3(0, 0, EndAngle);
+                    selfTrans.localEulerAngles = new Vector3(0, 0, EndAngle);
                     FnSetChangeRotate();
                 }
             }

@@ -24,9 +24,8 @@ public class StartTests
         Assert.Equal("v.1.2.0.1", main.PolyphoneLoginItem.Txt_Version.text);
         Assert.Contains(Host.Show(), line => line.EndsWith("text=\"v.1.2.0.1\""));
 
-        // The manager adds its own AudioSource beside the one the prefab has.
-        AudioSource[] music = GameLogic.Instance.Cls_AudioManager.transform.Find("Sound_Bg").GetComponents<AudioSource>();
-        Assert.Contains(music, source => source.clip != null && source.clip.name == "Audio_BgMain" && source.isPlaying);
+        AudioSource music = GameLogic.Instance.Cls_AudioManager.transform.Find("Sound_Bg").GetComponent<AudioSource>();
+        Assert.True(music.isPlaying && music.clip.name == "Audio_BgMain");
         Assert.NotNull(UIMgr.GetPanel<UITips>());
         Assert.True(PlayerPrefs.HasKey("PolyUm_StartGame"));
     }

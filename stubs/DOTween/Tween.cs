@@ -32,7 +32,7 @@ namespace DG.Tweening
         {
             if (easeCurve != null)
             {
-                return easeCurve.Evaluate(t);
+                return easeCurve.Evaluate(t * easeCurve.EndTime);
             }
             if (ease == Ease.OutBack)
             {

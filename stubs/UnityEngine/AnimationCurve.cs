@@ -54,6 +54,12 @@ namespace UnityEngine
             return index;
         }
 
+        // The time of the last key (0 without keys); an ease stretches its tween over it.
+        internal float EndTime
+        {
+            get { return m_Keys.Count == 0 ? 0f : m_Keys[m_Keys.Count - 1].time; }
+        }
+
         // Before the first key and after the last the curve holds the end values.
         public float Evaluate(float time)
         {

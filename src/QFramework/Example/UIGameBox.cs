@@ -23,10 +23,6 @@ namespace QFramework.Example
 
         private List<GameObject> mAppItems = new List<GameObject>();
 
-        protected override void ProcessMsg(int eventId, QMsg msg)
-        {
-        }
-
         protected override void OnInit(IUIData uiData)
         {
             mData = uiData as UIGameBoxData ?? new UIGameBoxData();
@@ -76,18 +72,6 @@ namespace QFramework.Example
                 });
                 mAppItems.Add(item);
             }
-        }
-
-        protected override void OnShow()
-        {
-        }
-
-        protected override void OnHide()
-        {
-        }
-
-        protected override void OnClose()
-        {
         }
 
         private UIGameBoxData mPrivateData = null;

@@ -24,10 +24,6 @@ namespace QFramework.Example
         private List<TipsShow> mShowList = new List<TipsShow>();
         private int mTipsId;
 
-        protected override void ProcessMsg(int eventId, QMsg msg)
-        {
-        }
-
         protected override void OnInit(IUIData uiData)
         {
             mData = uiData as UITipsData ?? new UITipsData();
@@ -79,22 +75,6 @@ namespace QFramework.Example
 
             mShowList.Remove(tips);
             mTipsPool.Recycle(tips);
-        }
-
-        protected override void OnOpen(IUIData uiData)
-        {
-        }
-
-        protected override void OnShow()
-        {
-        }
-
-        protected override void OnHide()
-        {
-        }
-
-        protected override void OnClose()
-        {
         }
 
         protected override void OnBeforeDestroy()

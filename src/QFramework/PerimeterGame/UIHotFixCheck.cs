@@ -29,10 +29,6 @@ namespace QFramework.PerimeterGame
 
         public const string NAME = "UIHotFixCheck";
 
-        protected override void ProcessMsg(int eventId, QMsg msg)
-        {
-        }
-
         protected override void OnInit(IUIData uiData)
         {
             mData = uiData as UIHotFixCheckData ?? new UIHotFixCheckData();
@@ -58,18 +54,6 @@ namespace QFramework.PerimeterGame
             mData = uiData as UIHotFixCheckData ?? new UIHotFixCheckData();
             Txt_LocalVersion.text = mData.Str_LocalVersion;
             Txt_ServerVersion.text = mData.Str_ServerVersion;
-        }
-
-        protected override void OnShow()
-        {
-        }
-
-        protected override void OnHide()
-        {
-        }
-
-        protected override void OnClose()
-        {
         }
 
         private UIHotFixCheckData mPrivateData = null;

@@ -24,10 +24,6 @@ namespace QFramework.PerimeterGame
 
         public const string NAME = "UILoading";
 
-        protected override void ProcessMsg(int eventId, QMsg msg)
-        {
-        }
-
         protected override void OnInit(IUIData uiData)
         {
             mData = uiData as UILoadingData ?? new UILoadingData();
@@ -62,18 +58,6 @@ namespace QFramework.PerimeterGame
         {
             Txt_Progress.text = (int)(progress * 100) + "%";
             Rt_ProgressBar.localScale = new Vector3(progress, 1, 1);
-        }
-
-        protected override void OnShow()
-        {
-        }
-
-        protected override void OnHide()
-        {
-        }
-
-        protected override void OnClose()
-        {
         }
 
         private UILoadingData mPrivateData = null;

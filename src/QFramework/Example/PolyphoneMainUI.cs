@@ -352,9 +352,8 @@ namespace QFramework.Example
 				mPolyData.residualPhysical = Mathf.Min(mPolyData.MaxPhysicalConfig, mPolyData.residualPhysical + cycles);
 				if (mPolyData.residualPhysical < mPolyData.MaxPhysicalConfig)
 				{
-					// The timer is set to the remainder of the elapsed time, not the time still to
-					// wait.
-					mPolyData.physicalRecoverTimer = span % coveryTimeConfig;
+					// The timer holds the time still to wait for the next point, as Update counts it down.
+					mPolyData.physicalRecoverTimer = coveryTimeConfig - span % coveryTimeConfig;
 				}
 			}
 		}

@@ -33,5 +33,11 @@ namespace UnityEngine
         {
             get { return m_Bytes; }
         }
+
+        // The text, as a caller that writes an asset out through ToString() expects.
+        public override string ToString()
+        {
+            return text;
+        }
     }
 }

@@ -249,4 +249,19 @@ public class ComponentTests
         Assert.Contains(Umeng.Analytics.Calls, c => c.Contains("应用宝"));
         Assert.Contains("LoadExpressBannerAd YOUR_AD_SLOT_ID_3", AdNative.Calls);
     }
+
+    [Fact]
+    public void HotUIBasePanelOpensHidesAndCloses()
+    {
+        // Job 29: the hot-update base panel goes through the UIKit lifecycle by name.
+        Game.Start();
+        UIMonoManager.Instance.FnOpenUI("HotUIBasePanel", 0);
+        HotUIBasePanel panel = Game.Panel<HotUIBasePanel>();
+        Assert.True(panel.gameObject.activeInHierarchy && panel.transform.parent.name == "Common");
+        UIMonoManager.Instance.FnHideUI("HotUIBasePanel");
+        Assert.False(panel.gameObject.activeSelf);
+        UIMgr.ClosePanel("HotUIBasePanel");
+        Engine.Frame();
+        Assert.True(panel == null && Game.Panel<HotUIBasePanel>() == null);
+    }
 }

@@ -76,7 +76,7 @@ public class PlayTests
         {
             steps.Add(string.Concat(new[] { "Step1", "Step2", "Step3" }.Where(s => pull.gameObject.activeSelf && pull.Find(s).localScale == Vector3.one)));
             PolyphoneDottedUI dots = Game.Panel<PolyphoneDottedUI>();
-            dotted |= dots != null && dots.gameObject.activeInHierarchy && dots.mData.DemonstrateObject.transform == cue && Vector2.Angle(dots.mData.Dir, aim) < 1f;
+            dotted |= dots != null && dots.Rt_PointRoot.gameObject.activeInHierarchy && dots.mData.DemonstrateObject.transform == cue && Vector2.Angle(dots.mData.Dir, aim) < 1f;
         };
         Engine.FrameUpdated += look;
         HostInput.Drag(op.gameObject, -aim.normalized * 250);

@@ -59,6 +59,8 @@ namespace UnityEngine.EventSystems
                 }
             }
             data.delta = Vector2.zero;
+            // The pointer rests a moment before it is lifted, as a finger does.
+            Engine.Run(0.1f);
             if (pressed != null)
             {
                 Send<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));

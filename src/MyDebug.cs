@@ -191,9 +191,6 @@ public class MyDebug : MonoBehaviour {
     static void AddDebugLogAndOut(object log)
     {
         mLogCount ++;
-        // Clamping to 20 first means the branch below never runs; the text grows without ever
-        // being cleared.
-        mLogCount = mLogCount > 400 ? 20 : mLogCount;
         if (mLogCount > 400)
         {
             mLogCount = 20;

@@ -52,6 +52,9 @@ public class ComponentTests
         Enumerable.Range(0, 9).ToList().ForEach(i => Debug.LogError("again" + i));
         Assert.DoesNotContain("careful", MyDebug.mDebugLog);
         Assert.StartsWith("Error: again", MyDebug.mDebugLog);
+        Enumerable.Range(0, 400).ToList().ForEach(i => MyDebug.Log("line" + i));
+        Assert.StartsWith("Log: line", MyDebug.mDebugLog);
+        Assert.DoesNotContain("again", MyDebug.mDebugLog);
     }
 
     // Job 23: FPS over scaled time; green from 55, yellow from 30, else red.

@@ -29,11 +29,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes
-        {
-            get { return m_Bytes; }
-        }
-
         // The text, as a caller that writes an asset out through ToString() expects.
         public override string ToString()
         {

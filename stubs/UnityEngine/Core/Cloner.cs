@@ -26,7 +26,6 @@ namespace UnityEngine
             {
                 Object copy = original.ShallowCopy();
                 copy.m_DestroyQueued = false;
-                copy.m_DontDestroyOnLoad = false;
                 copy.name = original.name + "(Clone)";
                 return copy;
             }

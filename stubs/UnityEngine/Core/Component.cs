@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Component and Behaviour: the owning object, look-ups on it, enabled state.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -21,25 +19,9 @@ namespace UnityEngine
             get { return ReferenceEquals(m_GameObject, null) ? null : m_GameObject.m_Transform; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_GameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -55,21 +37,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            return m_GameObject.GetComponentInParent<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return m_GameObject.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            m_GameObject.SendMessage(methodName, value, options);
         }
 
         // Behaviours answer their own flag; other components are always on.

@@ -61,8 +61,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-
-        public float progress { get; internal set; }
     }
 
     internal static class Coroutines

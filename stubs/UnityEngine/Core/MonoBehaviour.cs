@@ -28,16 +28,6 @@ namespace UnityEngine
             Coroutines.Stop(this, routine, null, null);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutines.Stop(this, null, routine, null);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            Coroutines.Stop(this, null, null, methodName);
-        }
-
         public void StopAllCoroutines()
         {
             Coroutines.StopAll(this);

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Object: names, cloning with Instantiate, Destroy at the end of the frame, destroyed equals null.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +8,6 @@ namespace UnityEngine
         private string m_Name = "";
         internal bool m_Destroyed;
         internal bool m_DestroyQueued;
-        internal bool m_DontDestroyOnLoad;
 
         public string name
         {
@@ -55,11 +53,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
         public override bool Equals(object other)
         {
             if (other != null && !(other is Object))
@@ -89,16 +82,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, parent, false, false, Vector3.zero, Quaternion.identity);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, worldPositionStays, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Clone(original, null, false, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             return (T)Cloner.Clone(original, parent, false, true, position, rotation);
@@ -119,13 +102,9 @@ namespace UnityEngine
             Engine.QueueDestroy(obj);
         }
 
+        // One scene that is never unloaded: every object already stays.
         public static void DontDestroyOnLoad(Object target)
         {
-            if (IsNull(target))
-            {
-                return;
-            }
-            target.m_DontDestroyOnLoad = true;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

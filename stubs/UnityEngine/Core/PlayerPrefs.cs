@@ -50,10 +50,6 @@ namespace UnityEngine
                         {
                             s_Values[pair.Key] = token.Value<int>();
                         }
-                        else if (token.Type == JTokenType.Float)
-                        {
-                            s_Values[pair.Key] = token.Value<float>();
-                        }
                         else
                         {
                             s_Values[pair.Key] = token.Value<string>();
@@ -108,22 +104,12 @@ namespace UnityEngine
             Set(key, value);
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value);
-        }
-
         public static void SetString(string key, string value)
         {
             Set(key, value ?? "");
         }
 
         public static int GetInt(string key, int defaultValue = 0)
-        {
-            return Get(key, defaultValue);
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
         {
             return Get(key, defaultValue);
         }
@@ -149,15 +135,6 @@ namespace UnityEngine
                 {
                     Save();
                 }
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (s_Lock)
-            {
-                Values.Clear();
-                Save();
             }
         }
 

@@ -26,22 +26,10 @@ namespace UnityEngine
             set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return m_LocalPosition; }
-            set { m_LocalPosition = value; }
-        }
-
         public Vector2 sizeDelta
         {
             get { return m_SizeDelta; }
             set { m_SizeDelta = value; }
-        }
-
-        public Vector2 anchorMin
-        {
-            get { return m_AnchorMin; }
-            set { m_AnchorMin = value; }
         }
 
         public Vector2 anchorMax

@@ -3,6 +3,5 @@ namespace UnityEngine.SceneManagement
 {
     internal static class SceneInfo
     {
-        internal const string ActiveSceneName = "Main";
     }
 }

@@ -175,11 +175,6 @@ namespace UnityEngine
             SetSiblingIndex(int.MaxValue);
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
         public Vector3 localPosition
         {
             get { return m_LocalPosition; }
@@ -235,21 +230,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 right
-        {
-            get { return Rotation.Rotate(rotation, new Vector3(1f, 0f, 0f)); }
-        }
-
-        public Vector3 up
-        {
-            get { return Rotation.Rotate(rotation, new Vector3(0f, 1f, 0f)); }
-        }
-
-        public Vector3 forward
-        {
-            get { return Rotation.Rotate(rotation, new Vector3(0f, 0f, 1f)); }
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 scaled = new Vector3(point.x * m_LocalScale.x, point.y * m_LocalScale.y, point.z * m_LocalScale.z);
@@ -264,11 +244,6 @@ namespace UnityEngine
             Vector3 moved = new Vector3(inParent.x - m_LocalPosition.x, inParent.y - m_LocalPosition.y, inParent.z - m_LocalPosition.z);
             Vector3 rotated = Rotation.Rotate(Rotation.Inverse(m_LocalRotation), moved);
             return new Vector3(Div(rotated.x, m_LocalScale.x), Div(rotated.y, m_LocalScale.y), Div(rotated.z, m_LocalScale.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return Rotation.Rotate(rotation, direction);
         }
 
         private static float Div(float a, float b)

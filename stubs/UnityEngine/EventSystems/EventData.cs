@@ -18,11 +18,7 @@ namespace UnityEngine.EventSystems
 
         public Vector2 pressPosition { get; set; }
 
-        public Vector2 delta { get; set; }
-
         public GameObject pointerEnter { get; set; }
-
-        public GameObject pointerPress { get; set; }
     }
 
     public class AxisEventData : BaseEventData

@@ -51,14 +51,12 @@ namespace UnityEngine.EventSystems
             {
                 Engine.Frame();
                 Vector2 next = start + screenDelta * ((float)i / steps);
-                data.delta = next - data.position;
                 data.position = next;
                 if (dragged != null && dragged.activeInHierarchy)
                 {
                     Send<IDragHandler>(dragged, h => h.OnDrag(data));
                 }
             }
-            data.delta = Vector2.zero;
             // The pointer rests a moment before it is lifted, as a finger does.
             Engine.Run(0.1f);
             if (pressed != null)
@@ -133,7 +131,6 @@ namespace UnityEngine.EventSystems
             {
                 pressed = FindHandler<IPointerClickHandler>(go);
             }
-            data.pointerPress = pressed;
             return pressed;
         }
 

@@ -49,11 +49,6 @@ namespace UnityEngine
             return (int)Math.Floor(f);
         }
 
-        public static int CeilToInt(float f)
-        {
-            return (int)Math.Ceiling(f);
-        }
-
         public static float Clamp(float value, float min, float max)
         {
             if (value < min)

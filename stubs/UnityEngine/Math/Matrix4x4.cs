@@ -135,16 +135,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b)
-        {
-            return a.Equals(b);
-        }
-
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b)
-        {
-            return !a.Equals(b);
-        }
-
         // Gauss-Jordan elimination with partial pivoting; a singular matrix gives the zero matrix.
         private static Matrix4x4 Invert(Matrix4x4 source)
         {

@@ -64,16 +64,6 @@ namespace UnityEngine
             get { return Math.Max(m_YMin, m_YMin + m_Height); }
         }
 
-        public static bool operator ==(Rect a, Rect b)
-        {
-            return a.Equals(b);
-        }
-
-        public static bool operator !=(Rect a, Rect b)
-        {
-            return !a.Equals(b);
-        }
-
         public bool Equals(Rect other)
         {
             return m_XMin == other.m_XMin && m_YMin == other.m_YMin && m_Width == other.m_Width && m_Height == other.m_Height;

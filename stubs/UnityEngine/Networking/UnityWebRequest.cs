@@ -45,7 +45,6 @@ namespace UnityEngine.Networking
             if (m_Transfer != null)
             {
                 Debug.LogError("UnityWebRequest has already been sent; its state cannot be altered");
-                operation.progress = 1f;
                 operation.isDone = true;
                 return operation;
             }

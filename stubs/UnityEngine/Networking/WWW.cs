@@ -15,8 +15,7 @@ namespace UnityEngine
             m_Transfer = WebLoader.Start(url, "GET", null, null, null, null);
         }
 
-        // The stand-in keeps no bundle cache: the version or hash is not needed to load the
-        // bundle, so each call downloads (or reads) the URL afresh.
+        // No bundle cache: each call downloads (or reads) the URL afresh.
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {
             return new WWW(url);

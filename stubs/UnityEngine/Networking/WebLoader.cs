@@ -19,14 +19,6 @@ namespace UnityEngine.Networking
         public bool networkError;
         public bool httpError;
         public Action<WebTransfer> finishing;
-
-        public void SetProgress(float value)
-        {
-            if (operation != null)
-            {
-                operation.progress = value;
-            }
-        }
     }
 
     internal static class WebLoader
@@ -149,22 +141,7 @@ namespace UnityEngine.Networking
                     }
                     using (HttpResponseMessage response = await s_Client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead))
                     {
-                        long? length = response.Content.Headers.ContentLength;
-                        MemoryStream received = new MemoryStream();
-                        using (Stream stream = await response.Content.ReadAsStreamAsync())
-                        {
-                            byte[] buffer = new byte[16384];
-                            int n;
-                            while ((n = await stream.ReadAsync(buffer, 0, buffer.Length)) > 0)
-                            {
-                                received.Write(buffer, 0, n);
-                                if (length.HasValue && length.Value > 0)
-                                {
-                                    t.SetProgress(Math.Min(1f, (float)received.Length / length.Value));
-                                }
-                            }
-                        }
-                        t.body = received.ToArray();
+                        t.body = await response.Content.ReadAsByteArrayAsync();
                         t.responseCode = (long)response.StatusCode;
                         if (t.responseCode >= 400)
                         {
@@ -206,7 +183,6 @@ namespace UnityEngine.Networking
             {
                 Debug.LogError("Web request: " + e.Message);
             }
-            t.SetProgress(1f);
             Thread.MemoryBarrier();
             t.done = true;
             if (t.operation != null)

@@ -3,14 +3,12 @@ namespace UnityEngine
 {
     public class Collision2D
     {
-        // The collider of the other side, and this side's own collider.
+        // The collider of the other side.
         internal readonly Collider2D collider;
-        internal readonly Collider2D otherCollider;
 
-        internal Collision2D(Collider2D collider, Collider2D otherCollider)
+        internal Collision2D(Collider2D collider)
         {
             this.collider = collider;
-            this.otherCollider = otherCollider;
         }
 
         // The other side's body object: its Rigidbody2D's object, else the collider's object.

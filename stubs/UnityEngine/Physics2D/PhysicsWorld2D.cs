@@ -153,8 +153,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Send(pair.a, pair.b, "OnCollisionEnter2D", new Collision2D(pair.b, pair.a));
-                    Send(pair.b, pair.a, "OnCollisionEnter2D", new Collision2D(pair.a, pair.b));
+                    Send(pair.a, pair.b, "OnCollisionEnter2D", new Collision2D(pair.b));
+                    Send(pair.b, pair.a, "OnCollisionEnter2D", new Collision2D(pair.a));
                 }
             }
         }

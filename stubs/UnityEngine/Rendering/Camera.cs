@@ -6,10 +6,7 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        SolidColor = 2
     }
 
     public class Camera : Behaviour
@@ -32,10 +29,6 @@ namespace UnityEngine
 
         public RenderTexture targetTexture { get; set; }
 
-        // The replacement shader and tag are kept; with no renderer they change nothing seen.
-        internal Shader m_ReplacementShader;
-        internal string m_ReplacementTag;
-
         public int pixelWidth
         {
             get { return targetTexture != null ? targetTexture.width : Screen.width; }
@@ -51,10 +44,9 @@ namespace UnityEngine
             get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; }
         }
 
+        // No renderer: a replacement shader changes nothing seen.
         public void SetReplacementShader(Shader shader, string replacementTag)
         {
-            m_ReplacementShader = shader;
-            m_ReplacementTag = replacementTag;
         }
 
         // No pixels are produced; a render request has nothing to draw into.
@@ -123,13 +115,6 @@ namespace UnityEngine
                 return new Vector3(pixelWidth * 0.5f, pixelHeight * 0.5f, local.z);
             }
             return new Vector3(local.x / perPixel + pixelWidth * 0.5f, local.y / perPixel + pixelHeight * 0.5f, local.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            float perPixel = WorldPerPixel(position.z);
-            Vector3 local = new Vector3((position.x - pixelWidth * 0.5f) * perPixel, (position.y - pixelHeight * 0.5f) * perPixel, position.z);
-            return transform.position + transform.rotation * local;
         }
     }
 }

@@ -15,15 +15,6 @@ namespace UnityEngine
             name = shader != null ? shader.name : "";
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            m_Properties = new Dictionary<string, object>(source.m_Properties);
-            m_Keywords = new HashSet<string>(source.m_Keywords);
-            m_RenderQueue = source.m_RenderQueue;
-        }
-
         public Shader shader { get; set; }
 
         // -1 stands for the shader's own queue, Geometry (2000) for every stand-in shader.

@@ -3,15 +3,12 @@ namespace UnityEngine
 {
     public enum FilterMode
     {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
+        Bilinear = 1
     }
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
-        Depth = 1
+        ARGB32 = 0
     }
 
     public class Texture : Object

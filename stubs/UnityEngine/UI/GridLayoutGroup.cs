@@ -9,15 +9,13 @@ namespace UnityEngine.UI
         public enum Constraint
         {
             Flexible = 0,
-            FixedColumnCount = 1,
-            FixedRowCount = 2
+            FixedColumnCount = 1
         }
 
         private static readonly HashSet<GridLayoutGroup> s_Enabled = new HashSet<GridLayoutGroup>(ReferenceEqualityComparer.Instance);
         private static bool s_Hooked;
 
         [SerializeField] private Vector2 m_CellSize = new Vector2(100f, 100f);
-        [SerializeField] private Vector2 m_Spacing = Vector2.zero;
         [SerializeField] private Constraint m_Constraint = Constraint.Flexible;
         [SerializeField] private int m_ConstraintCount = 2;
 
@@ -25,12 +23,6 @@ namespace UnityEngine.UI
         {
             get { return m_CellSize; }
             set { m_CellSize = value; }
-        }
-
-        public Vector2 spacing
-        {
-            get { return m_Spacing; }
-            set { m_Spacing = value; }
         }
 
         public Constraint constraint
@@ -109,8 +101,8 @@ namespace UnityEngine.UI
                 int row = i / columns;
                 child.sizeDelta = m_CellSize;
                 Vector2 pivot = child.pivot;
-                float x = left + col * (m_CellSize.x + m_Spacing.x) + m_CellSize.x * pivot.x;
-                float y = top - row * (m_CellSize.y + m_Spacing.y) - m_CellSize.y * (1f - pivot.y);
+                float x = left + col * m_CellSize.x + m_CellSize.x * pivot.x;
+                float y = top - row * m_CellSize.y - m_CellSize.y * (1f - pivot.y);
                 child.anchoredPosition = new Vector2(x, y);
             }
         }
@@ -121,11 +113,7 @@ namespace UnityEngine.UI
             {
                 return Mathf.Max(1, m_ConstraintCount);
             }
-            if (m_Constraint == Constraint.FixedRowCount)
-            {
-                return Mathf.Max(1, Mathf.CeilToInt(childCount / (float)Mathf.Max(1, m_ConstraintCount)));
-            }
-            return Mathf.Max(1, Mathf.FloorToInt((width + m_Spacing.x + 0.001f) / (m_CellSize.x + m_Spacing.x)));
+            return Mathf.Max(1, Mathf.FloorToInt((width + 0.001f) / m_CellSize.x));
         }
     }
 }

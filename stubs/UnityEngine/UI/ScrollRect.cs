@@ -7,7 +7,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private bool m_Horizontal = true;
-        [SerializeField] private bool m_Vertical = true;
 
         private bool m_Dragging;
         private Vector2 m_LastPointer;
@@ -23,12 +22,6 @@ namespace UnityEngine.UI
         {
             get { return m_Horizontal; }
             set { m_Horizontal = value; }
-        }
-
-        public bool vertical
-        {
-            get { return m_Vertical; }
-            set { m_Vertical = value; }
         }
 
         // Content units a second, measured over the last drag step.
@@ -66,10 +59,6 @@ namespace UnityEngine.UI
             if (!m_Horizontal)
             {
                 move.x = 0f;
-            }
-            if (!m_Vertical)
-            {
-                move.y = 0f;
             }
             m_Content.anchoredPosition = m_Content.anchoredPosition + move;
             float dt = Time.unscaledDeltaTime;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's Text: the string, its size (each character fontSize square), a quad per visible character.
+// Stand-in for UnityEngine.UI's Text: the string, its size (each character a 14-unit square), a quad per visible character.
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
@@ -9,8 +9,7 @@ namespace UnityEngine.UI
         private static readonly Regex s_RichTag = new Regex("</?(color|size|b|i|material|quad)(=[^>]*)?>");
 
         [SerializeField] protected string m_Text = "";
-        [SerializeField] private int m_FontSize = 14;
-        [SerializeField] private float m_LineSpacing = 1f;
+        private const int FontSize = 14;
 
         public virtual string text
         {
@@ -27,26 +26,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public int fontSize
-        {
-            get { return m_FontSize; }
-            set
-            {
-                m_FontSize = value;
-                SetVerticesDirty();
-            }
-        }
-
-        public float lineSpacing
-        {
-            get { return m_LineSpacing; }
-            set
-            {
-                m_LineSpacing = value;
-                SetVerticesDirty();
-            }
-        }
-
         // The longest line, unwrapped.
         public virtual float preferredWidth
         {
@@ -57,7 +36,7 @@ namespace UnityEngine.UI
                 {
                     longest = Mathf.Max(longest, line.Length);
                 }
-                return longest * m_FontSize;
+                return longest * FontSize;
             }
         }
 
@@ -70,7 +49,7 @@ namespace UnityEngine.UI
                 {
                     return 0f;
                 }
-                return Layout(rectTransform.rect.width).Count * m_FontSize * m_LineSpacing;
+                return Layout(rectTransform.rect.width).Count * FontSize;
             }
         }
 
@@ -87,8 +66,8 @@ namespace UnityEngine.UI
             Color32 c = color;
             for (int row = 0; row < lines.Count; row++)
             {
-                float top = r.yMax - row * m_FontSize * m_LineSpacing;
-                float bottom = top - m_FontSize;
+                float top = r.yMax - row * FontSize;
+                float bottom = top - FontSize;
                 string line = lines[row];
                 for (int col = 0; col < line.Length; col++)
                 {
@@ -96,8 +75,8 @@ namespace UnityEngine.UI
                     {
                         continue;
                     }
-                    float left = r.xMin + col * m_FontSize;
-                    float right = left + m_FontSize;
+                    float left = r.xMin + col * FontSize;
+                    float right = left + FontSize;
                     vh.AddQuad(
                         MakeVert(left, top, 0, 1, c),
                         MakeVert(right, top, 1, 1, c),
@@ -117,7 +96,7 @@ namespace UnityEngine.UI
         private List<string> Layout(float width)
         {
             List<string> result = new List<string>();
-            int perLine = width > 0f && m_FontSize > 0 ? Mathf.Max(1, Mathf.FloorToInt(width / m_FontSize)) : int.MaxValue;
+            int perLine = width > 0f ? Mathf.Max(1, Mathf.FloorToInt(width / FontSize)) : int.MaxValue;
             foreach (string line in SourceLines())
             {
                 if (line.Length <= perLine)

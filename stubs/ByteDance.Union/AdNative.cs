@@ -143,7 +143,6 @@ namespace ByteDance.Union
     {
         private readonly string mCodeId;
         private IRewardAdInteractionListener mListener;
-        private bool mUsed;
 
         internal RewardVideoAd(string codeId)
         {
@@ -155,15 +154,9 @@ namespace ByteDance.Union
             mListener = listener;
         }
 
-        // Plays once: shown now, then after the play time the reward and the close are reported.
+        // Shown now; after the play time the reward and the close are reported.
         public void ShowRewardVideoAd()
         {
-            if (mUsed)
-            {
-                Debug.LogError("[ByteDance.Union] RewardVideoAd " + mCodeId + " was already shown or disposed");
-                return;
-            }
-            mUsed = true;
             AdNative.Record("RewardVideoAd.Show " + mCodeId);
             IRewardAdInteractionListener listener = mListener;
             if (listener != null)
@@ -184,7 +177,6 @@ namespace ByteDance.Union
 
         public void Dispose()
         {
-            mUsed = true;
             mListener = null;
         }
     }
@@ -193,7 +185,6 @@ namespace ByteDance.Union
     {
         private readonly string mCodeId;
         private IFullScreenVideoAdInteractionListener mListener;
-        private bool mUsed;
 
         internal FullScreenVideoAd(string codeId)
         {
@@ -207,12 +198,6 @@ namespace ByteDance.Union
 
         public void ShowFullScreenVideoAd()
         {
-            if (mUsed)
-            {
-                Debug.LogError("[ByteDance.Union] FullScreenVideoAd " + mCodeId + " was already shown or disposed");
-                return;
-            }
-            mUsed = true;
             AdNative.Record("FullScreenVideoAd.Show " + mCodeId);
             IFullScreenVideoAdInteractionListener listener = mListener;
             if (listener != null)
@@ -231,7 +216,6 @@ namespace ByteDance.Union
 
         public void Dispose()
         {
-            mUsed = true;
             mListener = null;
         }
     }
@@ -240,7 +224,6 @@ namespace ByteDance.Union
     public sealed class ExpressAd : IDisposable
     {
         private readonly string mCodeId;
-        private bool mDisposed;
 
         internal ExpressAd(string codeId)
         {
@@ -249,19 +232,12 @@ namespace ByteDance.Union
 
         public void ShowExpressAd()
         {
-            if (!mDisposed)
-            {
-                AdNative.Record("ExpressAd.Show " + mCodeId);
-            }
+            AdNative.Record("ExpressAd.Show " + mCodeId);
         }
 
         public void Dispose()
         {
-            if (!mDisposed)
-            {
-                mDisposed = true;
-                AdNative.Record("ExpressAd.Dispose " + mCodeId);
-            }
+            AdNative.Record("ExpressAd.Dispose " + mCodeId);
         }
     }
 

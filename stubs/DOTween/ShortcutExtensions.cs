@@ -52,10 +52,10 @@ namespace DG.Tweening
             return new Tweener(target, duration, p => target.volume = Mathf.LerpUnclamped(start, endValue, p));
         }
 
-        // Kills every tween on this target; with complete each jumps to its end first.
-        public static int DOKill(this Component target, bool complete = false)
+        // Stops every tween on this target where it is.
+        public static void DOKill(this Component target)
         {
-            return TweenManager.KillTarget(target, complete);
+            TweenManager.KillTarget(target);
         }
     }
 }

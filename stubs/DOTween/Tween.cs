@@ -1,4 +1,4 @@
-// Stand-in for DOTween's Tween and Tweener: a value eased from its start to its end over game time, advanced each frame.
+// Stand-in for DOTween's Tweener: a value eased from its start to its end over game time, advanced each frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,19 +14,27 @@ namespace DG.Tweening
         OutBack,
     }
 
-    public abstract class Tween
+    public class Tweener
     {
         public TweenCallback onComplete;
 
         internal Ease ease = Ease.Linear;
         internal AnimationCurve easeCurve;
-        internal Object target;
-        internal float duration;
+        internal readonly Object target;
+        internal readonly float duration;
         internal float elapsed;
         internal bool active = true;
 
-        // progress is the eased fraction, 0 at the start and 1 at the end.
-        internal abstract void Apply(float progress);
+        // Called with the eased fraction, 0 at the start and 1 at the end.
+        internal readonly Action<float> Apply;
+
+        internal Tweener(Object target, float duration, Action<float> apply)
+        {
+            this.target = target;
+            this.duration = duration;
+            Apply = apply;
+            TweenManager.Add(this);
+        }
 
         internal float Eased(float t)
         {
@@ -43,46 +51,16 @@ namespace DG.Tweening
             return t;
         }
 
-        // With complete, the value jumps to its end and the completion callback runs.
+        // Stops where it is; the completion callback does not run.
         public void Kill(bool complete = false)
         {
-            if (!active)
-            {
-                return;
-            }
             TweenManager.Remove(this);
-            if (complete)
-            {
-                Apply(Eased(1f));
-                if (onComplete != null)
-                {
-                    onComplete();
-                }
-            }
-        }
-    }
-
-    public class Tweener : Tween
-    {
-        private readonly Action<float> mApply;
-
-        internal Tweener(Object target, float duration, Action<float> apply)
-        {
-            this.target = target;
-            this.duration = duration;
-            mApply = apply;
-            TweenManager.Add(this);
-        }
-
-        internal override void Apply(float progress)
-        {
-            mApply(progress);
         }
     }
 
     internal static class TweenManager
     {
-        private static readonly List<Tween> mActive = new List<Tween>();
+        private static readonly List<Tweener> mActive = new List<Tweener>();
 
         static TweenManager()
         {
@@ -90,34 +68,31 @@ namespace DG.Tweening
             Engine.Resetting += mActive.Clear;
         }
 
-        public static void Add(Tween tween)
+        public static void Add(Tweener tween)
         {
             mActive.Add(tween);
         }
 
-        public static void Remove(Tween tween)
+        public static void Remove(Tweener tween)
         {
             tween.active = false;
             mActive.Remove(tween);
         }
 
-        public static int KillTarget(Object target, bool complete)
+        public static void KillTarget(Object target)
         {
-            int count = 0;
-            foreach (Tween tween in mActive.ToArray())
+            foreach (Tweener tween in mActive.ToArray())
             {
-                if (ReferenceEquals(tween.target, target) && tween.active)
+                if (ReferenceEquals(tween.target, target))
                 {
-                    tween.Kill(complete);
-                    count++;
+                    Remove(tween);
                 }
             }
-            return count;
         }
 
         private static void Update()
         {
-            foreach (Tween tween in mActive.ToArray())
+            foreach (Tweener tween in mActive.ToArray())
             {
                 if (!tween.active)
                 {
@@ -146,20 +121,20 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        public static Tweener OnComplete(this Tweener t, TweenCallback action)
         {
             t.onComplete = action;
             return t;
         }
 
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        public static Tweener SetEase(this Tweener t, Ease ease)
         {
             t.ease = ease;
             t.easeCurve = null;
             return t;
         }
 
-        public static T SetEase<T>(this T t, AnimationCurve animCurve) where T : Tween
+        public static Tweener SetEase(this Tweener t, AnimationCurve animCurve)
         {
             t.easeCurve = animCurve;
             return t;

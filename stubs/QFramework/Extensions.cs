@@ -1,4 +1,4 @@
-// Stand-in for the QFramework extension methods the game calls: paths, null checks, casts, instantiate, enable, activate.
+// Stand-in for the QFramework extension methods the game calls: paths, null checks, casts, instantiate, enable.
 using System.IO;
 using UnityEngine;
 
@@ -16,11 +16,6 @@ namespace QFramework
     {
         public static bool IsNull<T>(this T selfObj) where T : class
         {
-            Object unityObject = selfObj as Object;
-            if (!ReferenceEquals(unityObject, null))
-            {
-                return unityObject == null;
-            }
             return selfObj == null;
         }
 
@@ -41,12 +36,6 @@ namespace QFramework
         {
             selfBehaviour.enabled = true;
             return selfBehaviour;
-        }
-
-        public static T SetActive<T>(this T selfComponent, bool active) where T : Component
-        {
-            selfComponent.gameObject.SetActive(active);
-            return selfComponent;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace QFramework
         {
         }
 
-        protected virtual void OnDestroy()
+        private void OnDestroy()
         {
             OnBeforeDestroy();
             QMsgCenter.UnRegisterAll(this);

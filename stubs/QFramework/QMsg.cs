@@ -7,7 +7,7 @@ namespace QFramework
 {
     public class QMsg
     {
-        public int EventID { get; set; }
+        public int EventID { get; private set; }
 
         public QMsg(int eventId)
         {
@@ -35,15 +35,6 @@ namespace QFramework
             if (!list.Contains(subscriber))
             {
                 list.Add(subscriber);
-            }
-        }
-
-        public static void UnRegister(int eventId, QMonoBehaviour subscriber)
-        {
-            List<QMonoBehaviour> list;
-            if (mSubscribers.TryGetValue(eventId, out list))
-            {
-                list.Remove(subscriber);
             }
         }
 

@@ -29,17 +29,9 @@ namespace QFramework
 
     public static class ResMgr
     {
-        internal static bool IsInited;
-
-        static ResMgr()
-        {
-            Engine.Resetting += () => IsInited = false;
-        }
-
         // Assets come from Resources/ here, so there is no bundle table to read.
         public static void Init()
         {
-            IsInited = true;
         }
     }
 
@@ -50,7 +42,6 @@ namespace QFramework
 
     internal class Res : IRes
     {
-        public string AssetName;
         public Object Asset { get; set; }
     }
 
@@ -62,7 +53,6 @@ namespace QFramework
             public Action<bool, IRes> Listener;
         }
 
-        private readonly List<Res> mLoaded = new List<Res>();
         private readonly List<LoadTask> mWaiting = new List<LoadTask>();
 
         public static ResLoader Allocate()
@@ -81,15 +71,13 @@ namespace QFramework
             return assetName;
         }
 
-        private T Load<T>(string assetName) where T : Object
+        private static T Load<T>(string assetName) where T : Object
         {
             T asset = Resources.Load<T>(ToResourcesPath(assetName));
             if (asset == null)
             {
                 Debug.LogWarning("ResLoader: no asset " + assetName);
-                return null;
             }
-            mLoaded.Add(new Res { AssetName = assetName, Asset = asset });
             return asset;
         }
 
@@ -114,17 +102,10 @@ namespace QFramework
             return Load<Sprite>(spriteName);
         }
 
+        // The game only ever queues last (lastOrder true).
         public void Add2Load(string assetName, Action<bool, IRes> listener = null, bool lastOrder = true)
         {
-            LoadTask task = new LoadTask { AssetName = assetName, Listener = listener };
-            if (lastOrder)
-            {
-                mWaiting.Add(task);
-            }
-            else
-            {
-                mWaiting.Insert(0, task);
-            }
+            mWaiting.Add(new LoadTask { AssetName = assetName, Listener = listener });
         }
 
         public void Add2Load(List<string> assetNames)
@@ -151,7 +132,7 @@ namespace QFramework
                 Object asset = Load<Object>(task.AssetName);
                 if (task.Listener != null)
                 {
-                    task.Listener(asset != null, new Res { AssetName = task.AssetName, Asset = asset });
+                    task.Listener(asset != null, new Res { Asset = asset });
                 }
             }
             if (listener != null)
@@ -162,7 +143,6 @@ namespace QFramework
 
         public void Recycle2Cache()
         {
-            mLoaded.Clear();
             mWaiting.Clear();
         }
     }

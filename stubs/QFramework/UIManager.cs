@@ -36,7 +36,6 @@ namespace QFramework
         private static UIManager Create()
         {
             GameObject root = new GameObject("UIRoot", typeof(RectTransform));
-            root.transform.position = Vector3.zero;
             root.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
             Canvas canvas = root.AddComponent<Canvas>();
             UIManager manager = root.AddComponent<UIManager>();
@@ -120,12 +119,6 @@ namespace QFramework
             GameObject panelObject = Instantiate(prefab, levelRoot);
             panelObject.name = panelName;
             panel = panelObject.GetComponent<UIPanel>();
-            if (panel == null)
-            {
-                Debug.LogError("UIManager: prefab " + panelName + " has no UIPanel");
-                Destroy(panelObject);
-                return null;
-            }
             panel.PanelName = panelName;
             mAllUI[panelName] = panel;
             panel.Init(data);

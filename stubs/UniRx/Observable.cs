@@ -70,34 +70,28 @@ namespace UniRx
 
         public IDisposable Subscribe(IObserver<Unit> observer)
         {
-            Subscription subscription = new Subscription();
-            subscription.Routine = HiddenRunner.Run(Wrap(mCoroutine(), observer, subscription));
-            return subscription;
+            return new Subscription(HiddenRunner.Run(Wrap(mCoroutine(), observer)));
         }
 
-        private static IEnumerator Wrap(IEnumerator inner, IObserver<Unit> observer, Subscription subscription)
+        private static IEnumerator Wrap(IEnumerator inner, IObserver<Unit> observer)
         {
             yield return inner;
-            if (!subscription.Disposed)
-            {
-                observer.OnNext(Unit.Default);
-                observer.OnCompleted();
-            }
+            observer.OnNext(Unit.Default);
+            observer.OnCompleted();
         }
 
         private class Subscription : IDisposable
         {
-            public Coroutine Routine;
-            public bool Disposed;
+            private readonly Coroutine mRoutine;
+
+            public Subscription(Coroutine routine)
+            {
+                mRoutine = routine;
+            }
 
             public void Dispose()
             {
-                if (Disposed)
-                {
-                    return;
-                }
-                Disposed = true;
-                HiddenRunner.Stop(Routine);
+                HiddenRunner.Stop(mRoutine);
             }
         }
     }

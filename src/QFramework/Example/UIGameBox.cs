@@ -4,10 +4,6 @@ using UnityEngine.UI;
 
 namespace QFramework.Example
 {
-    public class UIGameBoxData : UIPanelData
-    {
-    }
-
     /// <summary>
     /// The box of other apps: one entry per app link the version server sent ("name|icon|link");
     /// a click on an entry opens its link.
@@ -19,13 +15,10 @@ namespace QFramework.Example
         [SerializeField]
         public Text Txt_AppName;
 
-        public const string NAME = "UIGameBox";
-
         private List<GameObject> mAppItems = new List<GameObject>();
 
         protected override void OnInit(IUIData uiData)
         {
-            mData = uiData as UIGameBoxData ?? new UIGameBoxData();
             // The entry is a template; the list is built from copies of it.
             Txt_AppName.gameObject.SetActive(false);
         }
@@ -74,27 +67,10 @@ namespace QFramework.Example
             }
         }
 
-        private UIGameBoxData mPrivateData = null;
-
-        public UIGameBoxData mData
-        {
-            get
-            {
-                return mPrivateData ?? (mPrivateData = new UIGameBoxData());
-            }
-            set
-            {
-                mUIData = value;
-                mPrivateData = value;
-            }
-        }
-
         protected override void ClearUIComponents()
         {
             Rt_AppList = null;
             Txt_AppName = null;
-
-            mData = null;
         }
     }
 }

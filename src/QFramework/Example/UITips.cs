@@ -3,10 +3,6 @@ using UnityEngine;
 
 namespace QFramework.Example
 {
-    public class UITipsData : UIPanelData
-    {
-    }
-
     /// <summary>
     /// Short tips over the game: each new tip shows at Rt_TipsRoot and pushes the shown ones up;
     /// a tip fades on its own and comes back to the pool.
@@ -18,15 +14,12 @@ namespace QFramework.Example
         [SerializeField]
         public TipsShow TipsItem;
 
-        public const string NAME = "UITips";
-
         private LORSAFEN.MonoObjectPool<TipsShow> mTipsPool;
         private List<TipsShow> mShowList = new List<TipsShow>();
         private int mTipsId;
 
         protected override void OnInit(IUIData uiData)
         {
-            mData = uiData as UITipsData ?? new UITipsData();
             // The template stays hidden; every tip is a copy of it under the tips root.
             TipsItem.gameObject.SetActive(false);
             mTipsPool = new LORSAFEN.MonoObjectPool<TipsShow>(() =>
@@ -88,27 +81,10 @@ namespace QFramework.Example
             }
         }
 
-        private UITipsData mPrivateData = null;
-
-        public UITipsData mData
-        {
-            get
-            {
-                return mPrivateData ?? (mPrivateData = new UITipsData());
-            }
-            set
-            {
-                mUIData = value;
-                mPrivateData = value;
-            }
-        }
-
         protected override void ClearUIComponents()
         {
             Rt_TipsRoot = null;
             TipsItem = null;
-
-            mData = null;
         }
     }
 }

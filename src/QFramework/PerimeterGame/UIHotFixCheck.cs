@@ -27,11 +27,8 @@ namespace QFramework.PerimeterGame
         [SerializeField]
         public Image Btn_Cancel;
 
-        public const string NAME = "UIHotFixCheck";
-
         protected override void OnInit(IUIData uiData)
         {
-            mData = uiData as UIHotFixCheckData ?? new UIHotFixCheckData();
             // No click sound: the audio manager does not exist yet while versions are checked.
             Btn_Ok.AddOnClick(go =>
             {

@@ -22,13 +22,6 @@ namespace QFramework.PerimeterGame
         [SerializeField]
         public RectTransform Rt_ProgressBar;
 
-        public const string NAME = "UILoading";
-
-        protected override void OnInit(IUIData uiData)
-        {
-            mData = uiData as UILoadingData ?? new UILoadingData();
-        }
-
         protected override void OnOpen(IUIData uiData)
         {
             mData = uiData as UILoadingData ?? new UILoadingData();

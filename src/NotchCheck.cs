@@ -149,6 +149,7 @@ public class NotchCheck : MonoBehaviour
                         offsetY = 0;
                         break;
                     case ScreenFitPos.Top:
+                    case ScreenFitPos.AnchorTop:
                         //由于这种是固定格式在上面，可以不用改变锚点和坐标
                         offsetX = 0;
                         offsetY = deltaTop;

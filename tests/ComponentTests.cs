@@ -172,12 +172,18 @@ public class ComponentTests
         Assert.Equal(Color.white, image.color);
     }
 
-    // Job 27: NotchFitBind moves off the notch, again when the safe area changes.
+    // Job 27: NotchFitBind moves off the notch, again when the safe area changes; an AnchorTop bar lowers its top edge.
     [Fact]
     public void NotchFitBindFollowsTheSafeArea()
     {
         Reset();
         Screen.safeArea = new Rect(0, 0, 700, 1246);
+        RectTransform bar = UI("Bar");
+        bar.gameObject.SetActive(false);
+        NotchFitBind anchorTop = bar.gameObject.AddComponent<NotchFitBind>();
+        typeof(NotchFitBind).GetField("FitPos", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(anchorTop, NotchCheck.ScreenFitPos.AnchorTop);
+        bar.gameObject.SetActive(true);
+        Assert.Equal(new Vector2(50, -38), bar.offsetMax);
         RectTransform corner = UI("Corner");
         corner.anchoredPosition = new Vector2(10, 20);
         corner.gameObject.AddComponent<NotchFitBind>();
@@ -185,6 +191,7 @@ public class ComponentTests
         Screen.safeArea = new Rect(0, 0, 750, 1300);
         Engine.Frame();
         Assert.Equal(new Vector2(10, -14), corner.anchoredPosition);
+        Assert.Equal(new Vector2(50, 16), bar.offsetMax);
     }
 
     // Job 27: CutTheScene insets the UI root by 44; FullTheScene grows a right-anchored rect by 44.

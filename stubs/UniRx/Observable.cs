@@ -1,6 +1,7 @@
-// Stand-in for UniRx: an observable made from a coroutine, run on a hidden runner, telling its subscriber once when it ends.
+// Stand-in for UniRx: an observable made from a coroutine, run on a hidden runner, telling its subscriber once when it ends, or passing on its error.
 using System;
 using System.Collections;
+using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 namespace UniRx
@@ -48,9 +49,10 @@ namespace UniRx
             }
         }
 
+        // With no error handler the error is thrown, as UniRx does.
         public void OnError(Exception error)
         {
-            Debug.LogError(error);
+            ExceptionDispatchInfo.Capture(error).Throw();
         }
 
         public void OnCompleted()
@@ -73,9 +75,27 @@ namespace UniRx
             return new Subscription(HiddenRunner.Run(Wrap(mCoroutine(), observer)));
         }
 
+        // Steps the coroutine itself so that an exception it throws reaches OnError instead of OnNext.
         private static IEnumerator Wrap(IEnumerator inner, IObserver<Unit> observer)
         {
-            yield return inner;
+            while (true)
+            {
+                bool more;
+                try
+                {
+                    more = inner.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    observer.OnError(e);
+                    yield break;
+                }
+                if (!more)
+                {
+                    break;
+                }
+                yield return inner.Current;
+            }
             observer.OnNext(Unit.Default);
             observer.OnCompleted();
         }

@@ -163,6 +163,9 @@ public class PanelTests
         Game.Click(Forward + "PolyphoneStopUI/Btn_Retry");
         Assert.Null(Game.Panel<PolyphoneStopUI>());
         Assert.Equal("6", Shots());
+        game = Game.Panel<PolyphoneGameUI>();
+        Assert.Equal(new[] { new Vector2(210, 180), new Vector2(120, -120), new Vector2(0, -420) }, new[] { "很长", "长大", "cue" }.Select(w =>
+            ((RectTransform)(w == "cue" ? game.PolyObjItem.Rigidbody_CueBall.transform : PlayTests.Ball(game, w))).anchoredPosition));
         Game.Click(Play + "Img_Setting", 0.1f);
         Game.Click(Forward + "PolyphoneStopUI/Btn_Back");
         Assert.Null(Game.Panel<PolyphoneGameUI>());

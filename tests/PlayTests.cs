@@ -24,7 +24,7 @@ public class PlayTests
         return Game.Panel<PolyphoneGameUI>();
     }
 
-    static Transform Ball(PolyphoneGameUI ui, string word)
+    internal static Transform Ball(PolyphoneGameUI ui, string word)
     {
         return ui.PolyObjItem.GetComponentsInChildren<Text>(true).First(t => Regex.Replace(t.text, "<[^>]*>", "") == word).transform.parent;
     }
@@ -114,6 +114,8 @@ public class PlayTests
         Game.Click("Forward/PolyphoneEndUI/Btn_Retry");
         ui = Game.Panel<PolyphoneGameUI>();
         Assert.Null(Game.Panel<PolyphoneEndUI>());
+        Assert.Equal(new Vector2(0, 0), ((RectTransform)Ball(ui, "放假")).anchoredPosition);
+        Assert.Equal(new Vector2(0, -300), ((RectTransform)ui.PolyObjItem.Rigidbody_CueBall.transform).anchoredPosition);
         Assert.Equal("6", ui.PolyPlayerOperationItem.Txt_ResidueTime.text);
         Engine.Run(60f);
         Assert.True(Shoot(ui, Ball(ui, "假设").position, 150));

@@ -85,6 +85,8 @@ namespace UnityEngine
             Time.s_UnscaledTime += unscaled;
             Time.s_Time += scaled;
 
+            // What the host's input destroyed between frames is gone before physics and scripts run.
+            ProcessDestroys();
             Lifecycle.RunStarts();
             double step = Time.fixedDeltaTime;
             s_FixedAccumulator = Math.Min(s_FixedAccumulator + scaled, MaxFixedPerFrame);

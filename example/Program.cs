@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using QFramework;
 using QFramework.PerimeterGame;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -32,14 +33,19 @@ public static class Host
         return scene;
     }
 
-    // The QFramework UI root, once the game has made it; null before.
+    // The QFramework UI root as soon as the UI manager exists (the loading panel opens before
+    // GameLogic starts); null before.
     public static Transform UIRoot()
     {
-        if (GameLogic.Instance == null || GameLogic.Instance.Cls_UIManager == null)
+        foreach (GameObject root in Engine.SceneObjects)
         {
-            return null;
+            UIManager manager = root != null ? root.GetComponent<UIManager>() : null;
+            if (manager != null)
+            {
+                return manager.RootCanvas.transform;
+            }
         }
-        return GameLogic.Instance.Cls_UIManager.RootCanvas.transform;
+        return null;
     }
 
     // An object by its path under the UI root, else by a path that starts at a scene root. A

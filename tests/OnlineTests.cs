@@ -73,7 +73,7 @@ public class OnlineTests : IDisposable
         Assert.False(PlayerPrefs.HasKey("SERVER_ADPLAT"));
     }
 
-    // Job 3: a newer version downloads the listed files with progress shown, skips a name leaving the folder, then starts.
+    // Job 3: a newer version downloads the listed files with progress shown (also to `show`), skips a name leaving the folder, then starts.
     [Fact]
     public void NewerVersionDownloadsTheHotfixFiles()
     {
@@ -85,15 +85,11 @@ public class OnlineTests : IDisposable
         for (int i = 0; i < 180; i++)
         {
             Engine.Frame();
-            UILoading loading = Game.Panel<UILoading>();
-            if (loading != null)
-            {
-                shown.Add(loading.Txt_Progress.text);
-            }
+            shown.AddRange(Host.Show());
         }
         Engine.Run(3f);
 
-        Assert.Contains("33%", shown);
+        Assert.Contains("Common/UILoading/Txt_Progress text=\"33%\"", shown);
         string folder = Path.Combine(persistent, "AssetBundles", "Android");
         Assert.Equal("A", File.ReadAllText(Path.Combine(folder, "a.txt")));
         Assert.Equal("B", File.ReadAllText(Path.Combine(folder, "b.txt")));

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -198,7 +199,7 @@ public sealed class VersionServer : IDisposable
 public static class Program
 {
     // Arguments: [--port N] [--data FILE]; defaults: env VERSION_SERVER_PORT, else 8991, and
-    // env VERSION_SERVER_DATA, else data/info.json beside the program.
+    // env VERSION_SERVER_DATA, else data/info.json beside this source file, so edits there apply at once.
     public static int Main(string[] args)
     {
         string portText = Environment.GetEnvironmentVariable("VERSION_SERVER_PORT");
@@ -206,7 +207,7 @@ public static class Program
         string data = Environment.GetEnvironmentVariable("VERSION_SERVER_DATA");
         if (string.IsNullOrEmpty(data))
         {
-            data = Path.Combine(AppContext.BaseDirectory, "data", "info.json");
+            data = Path.Combine(SourceFolder(), "data", "info.json");
         }
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
@@ -238,5 +239,10 @@ public static class Program
             Thread.Sleep(Timeout.Infinite);
         }
         return 0;
+    }
+
+    private static string SourceFolder([CallerFilePath] string file = "")
+    {
+        return Path.GetDirectoryName(file);
     }
 }

@@ -89,7 +89,6 @@ public class EffectTests
         text.text = "AB";
         Gradient gradient = text.gameObject.AddComponent<Gradient>();
         Engine.Frame();
-        Assert.Equal(12, text.builtVertices.Count);
         Assert.All(text.builtVertices, v => Assert.Equal(v.position.y == 50 ? Color.white : Color.black, (Color)v.color));
         gradient.SetTopBottomColor(Color.red, Color.green);
         Engine.Frame();

@@ -69,10 +69,9 @@ public class PanelTests
         return Host.Show().Any(line => line.EndsWith("text=\"" + text + "\""));
     }
 
-    // Job 10: out of shots, the panel names its 3 shots; Revive (ad, or at once on platform 0) adds them once; Cancel fails.
+    // Job 10: out of shots, the panel names its 3 shots; Revive (after the ad) adds them once; Cancel fails.
     [Theory]
     [InlineData("online", "Btn_FuHuo", 1)]
-    [InlineData("platform0", "Btn_FuHuo", 0)]
     [InlineData("online", "Btn_Cancle", 0)]
     public void ReviveAddsShotsOnce(string mode, string button, int ads)
     {
@@ -269,19 +268,16 @@ public class PanelTests
         Assert.Equal(banners + loads, Ads("LoadExpressBannerAd"));
     }
 
-    // Job 15: analytics start with the channel, each status event once per install, pause, resume and quit.
+    // Job 15: analytics start with the channel (StartGame once per install: StartTests), pause, resume and quit.
     [Fact]
     public void Analytics()
     {
-        string persistent = Game.Start();
+        Game.Start();
         Assert.Contains("StartWithAppKeyAndChannelId YOUR_UMENG_APP_KEY 应用宝", Umeng.Analytics.Calls);
-        Assert.Contains("Event StartGame", Umeng.Analytics.Calls);
         Engine.ApplicationPause(true);
         Engine.ApplicationPause(false);
         Engine.ApplicationQuit();
         Assert.Equal(new[] { "onPause", "onResume", "onKillProcess" }, Umeng.Analytics.Calls.Skip(Umeng.Analytics.Calls.Count - 3));
-        Game.Start(true, persistent);
-        Assert.DoesNotContain("Event StartGame", Umeng.Analytics.Calls);
     }
 
     // Job 16: a tip shows, moves up when a newer one comes, fades, and its object is used again.

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using ByteDance.Union;
 using QFramework;
 using QFramework.Example;
 using UnityEngine;
@@ -128,7 +129,7 @@ public class PlayTests
         Assert.Equal(2, Game.Panel<PolyphoneGameUI>().mData.CurLevelCache.Level);
     }
 
-    // Job 9: out of shots with the revive used up: 0 stars, the failure tip, stamina less the cost; Exit goes to the select page.
+    // Jobs 9, 10: out of shots on ad platform 0, Revive adds 3 shots with no ad; with those used up: 0 stars, the failure tip, stamina less the cost; Exit goes to the select page.
     [Fact]
     public void OutOfShotsFails()
     {
@@ -138,6 +139,7 @@ public class PlayTests
             Assert.True(Miss(ui));
         }
         Game.Click("Forward/PolyphoneResurrectUI/Btn_FuHuo");
+        Assert.DoesNotContain(AdNative.Calls, c => c.StartsWith("RewardVideoAd.Show"));
         Assert.Equal("3", ui.PolyPlayerOperationItem.Txt_ResidueTime.text);
         for (int i = 0; i < 3; i++)
         {

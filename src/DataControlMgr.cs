@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Holds one data control per looked-up type. A control is created and its table loaded at the
@@ -62,12 +61,6 @@ public class DataControlMgr
         {
             classType = bindType;
         }
-        if (classType.IsAbstract)
-        {
-            Debug.LogError("数据控制类无法创建：" + bindType);
-            return null;
-        }
-
         control = (DataControlBase)Activator.CreateInstance(classType, true);
         // Stored before loading so a table that asks for itself while loading gets this instance.
         dic_AllDataControl.Add(bindType, control);

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's PlayerPrefs: key/value pairs kept in PlayerPrefs.json under persistentDataPath, written on every change.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -9,7 +8,6 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
-        private static readonly object s_Lock = new object();
         private static Dictionary<string, object> s_Values;
         private static string s_File;
 
@@ -32,33 +30,23 @@ namespace UnityEngine
 
         internal static void Reload()
         {
-            lock (s_Lock)
+            s_File = FilePath();
+            s_Values = new Dictionary<string, object>();
+            if (!File.Exists(s_File))
             {
-                s_File = FilePath();
-                s_Values = new Dictionary<string, object>();
-                if (!File.Exists(s_File))
+                return;
+            }
+            JObject json = JObject.Parse(File.ReadAllText(s_File));
+            foreach (KeyValuePair<string, JToken> pair in json)
+            {
+                JToken token = pair.Value;
+                if (token.Type == JTokenType.Integer)
                 {
-                    return;
+                    s_Values[pair.Key] = token.Value<int>();
                 }
-                try
+                else
                 {
-                    JObject json = JObject.Parse(File.ReadAllText(s_File));
-                    foreach (KeyValuePair<string, JToken> pair in json)
-                    {
-                        JToken token = pair.Value;
-                        if (token.Type == JTokenType.Integer)
-                        {
-                            s_Values[pair.Key] = token.Value<int>();
-                        }
-                        else
-                        {
-                            s_Values[pair.Key] = token.Value<string>();
-                        }
-                    }
-                }
-                catch (Exception e)
-                {
-                    Debug.LogWarning("PlayerPrefs: cannot read " + s_File + ": " + e.Message);
+                    s_Values[pair.Key] = token.Value<string>();
                 }
             }
         }
@@ -68,35 +56,26 @@ namespace UnityEngine
         {
             get
             {
-                lock (s_Lock)
-                {
-                    List<KeyValuePair<string, object>> list = new List<KeyValuePair<string, object>>(Values);
-                    list.Sort((a, b) => string.CompareOrdinal(a.Key, b.Key));
-                    return list;
-                }
+                List<KeyValuePair<string, object>> list = new List<KeyValuePair<string, object>>(Values);
+                list.Sort((a, b) => string.CompareOrdinal(a.Key, b.Key));
+                return list;
             }
         }
 
         private static void Set(string key, object value)
         {
-            lock (s_Lock)
-            {
-                Values[key] = value;
-                Save();
-            }
+            Values[key] = value;
+            Save();
         }
 
         private static T Get<T>(string key, T defaultValue)
         {
-            lock (s_Lock)
+            object value;
+            if (Values.TryGetValue(key, out value) && value is T)
             {
-                object value;
-                if (Values.TryGetValue(key, out value) && value is T)
-                {
-                    return (T)value;
-                }
-                return defaultValue;
+                return (T)value;
             }
+            return defaultValue;
         }
 
         public static void SetInt(string key, int value)
@@ -121,37 +100,26 @@ namespace UnityEngine
 
         public static bool HasKey(string key)
         {
-            lock (s_Lock)
-            {
-                return Values.ContainsKey(key);
-            }
+            return Values.ContainsKey(key);
         }
 
         public static void DeleteKey(string key)
         {
-            lock (s_Lock)
+            if (Values.Remove(key))
             {
-                if (Values.Remove(key))
-                {
-                    Save();
-                }
+                Save();
             }
         }
 
         public static void Save()
         {
-            lock (s_Lock)
+            Directory.CreateDirectory(Path.GetDirectoryName(s_File));
+            JObject json = new JObject();
+            foreach (KeyValuePair<string, object> pair in Values)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(s_File));
-                JObject json = new JObject();
-                foreach (KeyValuePair<string, object> pair in Values)
-                {
-                    json[pair.Key] = JToken.FromObject(pair.Value);
-                }
-                string temp = s_File + ".tmp";
-                File.WriteAllText(temp, json.ToString(Formatting.Indented));
-                File.Move(temp, s_File, true);
+                json[pair.Key] = JToken.FromObject(pair.Value);
             }
+            File.WriteAllText(s_File, json.ToString(Formatting.Indented));
         }
     }
 }

@@ -10,10 +10,18 @@ namespace QFramework.Example
     /// </summary>
     public class UIGameBox : UIPanel
     {
-        [SerializeField]
-        public RectTransform Rt_AppList;
-        [SerializeField]
-        public Text Txt_AppName;
+        #region uiPart
+#pragma warning disable 0109
+
+        [SerializeField] public RectTransform Rt_AppList;
+        [SerializeField] public Text Txt_AppName;
+#pragma warning restore 0109
+        #endregion
+
+        #region Message Define
+        public const string NAME = "UIGameBox";
+
+        #endregion
 
         private List<GameObject> mAppItems = new List<GameObject>();
 

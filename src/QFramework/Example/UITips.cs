@@ -9,10 +9,18 @@ namespace QFramework.Example
     /// </summary>
     public class UITips : UIPanel
     {
-        [SerializeField]
-        public RectTransform Rt_TipsRoot;
-        [SerializeField]
-        public TipsShow TipsItem;
+        #region uiPart
+#pragma warning disable 0109
+
+        [SerializeField] public RectTransform Rt_TipsRoot;
+        [SerializeField] public TipsShow TipsItem;
+#pragma warning restore 0109
+        #endregion
+
+        #region Message Define
+        public const string NAME = "UITips";
+
+        #endregion
 
         private LORSAFEN.MonoObjectPool<TipsShow> mTipsPool;
         private List<TipsShow> mShowList = new List<TipsShow>();

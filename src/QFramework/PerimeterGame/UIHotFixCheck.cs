@@ -18,14 +18,20 @@ namespace QFramework.PerimeterGame
     /// </summary>
     public class UIHotFixCheck : UIPanel
     {
-        [SerializeField]
-        public Text Txt_LocalVersion;
-        [SerializeField]
-        public Text Txt_ServerVersion;
-        [SerializeField]
-        public Image Btn_Ok;
-        [SerializeField]
-        public Image Btn_Cancel;
+        #region uiPart
+#pragma warning disable 0109
+
+        [SerializeField] public Text Txt_LocalVersion;
+        [SerializeField] public Text Txt_ServerVersion;
+        [SerializeField] public Image Btn_Ok;
+        [SerializeField] public Image Btn_Cancel;
+#pragma warning restore 0109
+        #endregion
+
+        #region Message Define
+        public const string NAME = "UIHotFixCheck";
+
+        #endregion
 
         protected override void OnInit(IUIData uiData)
         {

@@ -17,10 +17,18 @@ namespace QFramework.PerimeterGame
     /// </summary>
     public class UILoading : UIPanel
     {
-        [SerializeField]
-        public Text Txt_Progress;
-        [SerializeField]
-        public RectTransform Rt_ProgressBar;
+        #region uiPart
+#pragma warning disable 0109
+
+        [SerializeField] public Text Txt_Progress;
+        [SerializeField] public RectTransform Rt_ProgressBar;
+#pragma warning restore 0109
+        #endregion
+
+        #region Message Define
+        public const string NAME = "UILoading";
+
+        #endregion
 
         protected override void OnOpen(IUIData uiData)
         {

@@ -73,7 +73,8 @@ public class OnlineTests : IDisposable
         Assert.False(PlayerPrefs.HasKey("SERVER_ADPLAT"));
     }
 
-    // Job 3: a newer version downloads the listed files with progress shown (also to `show`), skips a name leaving the folder, then starts.
+    // Job 3: a newer version downloads the listed files with progress shown (also to `show`), skips a name leaving the folder,
+    // then starts; the next start keeps the update.
     [Fact]
     public void NewerVersionDownloadsTheHotfixFiles()
     {
@@ -97,6 +98,13 @@ public class OnlineTests : IDisposable
         Assert.Equal("1.3.0", SerializeHelper.LoadJson<VersionDll>(Path.Combine(folder, "hotfix.json")).ver);
         Assert.Equal("1.3.0", PlayerPrefs.GetString("SERVER_VERSION"));
         Assert.Null(Game.Panel<UILoading>());
+        Assert.Equal("v.1.3.0", Game.Panel<PolyphoneMainUI>().PolyphoneLoginItem.Txt_Version.text);
+
+        // The next start reads the downloaded hotfix.json: the server is asked, nothing is downloaded.
+        lock (requests) requests.Clear();
+        Game.Start(false, persistent);
+        Assert.Contains(requests, line => line.StartsWith("POST /info"));
+        Assert.DoesNotContain(requests, line => line.StartsWith("GET"));
         Assert.Equal("v.1.3.0", Game.Panel<PolyphoneMainUI>().PolyphoneLoginItem.Txt_Version.text);
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for QFramework ResKit: ResMgr, ResLoader (sync, batched async) over Resources.Load, and the ResKit/ILKit switches.
+// Stand-in for QFramework ResKit: ResMgr, ResLoader (sync, batched async) over Resources.Load, and the ResKit/ILKit switches (kept in PlayerPrefs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,21 +9,21 @@ namespace QFramework
 {
     public static class ResKit
     {
-        public static bool LoadResFromStreammingAssetsPath = true;
-
-        static ResKit()
+        // Kept in PlayerPrefs so that a hot update outlives the run; true until set.
+        public static bool LoadResFromStreammingAssetsPath
         {
-            Engine.Resetting += () => LoadResFromStreammingAssetsPath = true;
+            get { return PlayerPrefs.GetInt("LoadResFromStreammingAssetsPath", 1) == 1; }
+            set { PlayerPrefs.SetInt("LoadResFromStreammingAssetsPath", value ? 1 : 0); }
         }
     }
 
     public static class ILKit
     {
-        public static bool LoadDLLFromStreammingAssetsPath = true;
-
-        static ILKit()
+        // Kept in PlayerPrefs as ResKit's switch; the next start reads the local version by it.
+        public static bool LoadDLLFromStreammingAssetsPath
         {
-            Engine.Resetting += () => LoadDLLFromStreammingAssetsPath = true;
+            get { return PlayerPrefs.GetInt("LoadDLLFromStreammingAssetsPath", 1) == 1; }
+            set { PlayerPrefs.SetInt("LoadDLLFromStreammingAssetsPath", value ? 1 : 0); }
         }
     }
 

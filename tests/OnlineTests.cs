@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Text;
 using QFramework;
 using QFramework.Example;
 using QFramework.PerimeterGame;
@@ -16,8 +18,8 @@ public class OnlineTests : IDisposable
     private readonly List<string> requests = new List<string>();
     private VersionServer server;
 
-    // Writes the data file (' for ") and the files given as path, text pairs to a new folder, and serves them.
-    private void Serve(string info, params string[] files)
+    // Writes the data file (' for ") and the files given as path, text pairs to a new folder, and serves them from there.
+    private string Serve(string info, params string[] files)
     {
         string folder = Game.NewFolder();
         for (int i = 0; i < files.Length; i += 2)
@@ -29,6 +31,7 @@ public class OnlineTests : IDisposable
         File.WriteAllText(Path.Combine(folder, "info.json"), info.Replace('\'', '"'));
         server = new VersionServer(Path.Combine(folder, "info.json"), 8991, line => { lock (requests) requests.Add(line); });
         server.Start();
+        return folder;
     }
 
     public void Dispose()
@@ -71,16 +74,31 @@ public class OnlineTests : IDisposable
 
         Assert.Equal("v.1.2.0.1", Game.Panel<PolyphoneMainUI>().PolyphoneLoginItem.Txt_Version.text);
         Assert.False(PlayerPrefs.HasKey("SERVER_ADPLAT"));
+
+        // A server that answers with a code other than 1: the game starts all the same.
+        using (HttpListener answer = new HttpListener())
+        {
+            answer.Prefixes.Add("http://version.example:8991/");
+            answer.Start();
+            answer.GetContextAsync().ContinueWith(t => t.Result.Response.Close(Encoding.UTF8.GetBytes("{\"code\":0}"), false));
+            Game.Start(false);
+        }
+        Assert.Equal("v.1.2.0.1", Game.Panel<PolyphoneMainUI>().PolyphoneLoginItem.Txt_Version.text);
     }
 
     // Job 3: a newer version downloads the listed files with progress shown (also to `show`), skips a name leaving the folder,
-    // then starts; the next start keeps the update.
+    // then starts; the next start keeps the update. A file that fails keeps the old version, so the next start downloads again.
     [Fact]
     public void NewerVersionDownloadsTheHotfixFiles()
     {
-        Serve("{'ver':'1.3.0','verInfo':{" + Url + ",'tag':'1.3.0','hotfixfiles':['a.txt','b.txt','../out.txt'],'showgamebox':0,'adtype':1},'ad':1,'links':[]}",
-            "hotfix/1.3.0/a.txt", "A", "hotfix/1.3.0/b.txt", "B", "hotfix/out.txt", "OUT");
-        string persistent = Game.NewFolder();
+        string served = Serve("{'ver':'1.3.0','verInfo':{" + Url + ",'tag':'1.3.0','hotfixfiles':['a.txt','b.txt','../out.txt'],'showgamebox':0,'adtype':1},'ad':1,'links':[]}",
+            "hotfix/1.3.0/a.txt", "A", "hotfix/out.txt", "OUT");
+        string persistent = Game.Start(false);
+        string folder = Path.Combine(persistent, "AssetBundles", "Android");
+        Assert.Equal("1.2.0", SerializeHelper.LoadJson<VersionDll>(Path.Combine(folder, "hotfix.json")).ver);
+        Assert.False(PlayerPrefs.HasKey("SERVER_VERSION"));
+
+        File.WriteAllText(Path.Combine(served, "hotfix", "1.3.0", "b.txt"), "B");
         Host.Start(false, persistent);
         List<string> shown = new List<string>();
         for (int i = 0; i < 180; i++)
@@ -91,7 +109,6 @@ public class OnlineTests : IDisposable
         Engine.Run(3f);
 
         Assert.Contains("Common/UILoading/Txt_Progress text=\"33%\"", shown);
-        string folder = Path.Combine(persistent, "AssetBundles", "Android");
         Assert.Equal("A", File.ReadAllText(Path.Combine(folder, "a.txt")));
         Assert.Equal("B", File.ReadAllText(Path.Combine(folder, "b.txt")));
         Assert.False(File.Exists(Path.Combine(persistent, "AssetBundles", "out.txt")));

@@ -95,8 +95,12 @@ namespace QFramework.PerimeterGame
                 else
                 {
                     MyDebug.LogError("Error post Code:" + jsonData["code"].ToString());
+                    VersionDll version = new VersionDll();
+                    version.ver = PolyData.Str_Version;
+                    onPostVersionGetted(version);
                 }
             }
+            request.Dispose();
         }
 
         //判断StreamingAssets下的bin文件是否是最新的
@@ -131,21 +135,22 @@ namespace QFramework.PerimeterGame
         {
             Const.flt_Progress = 0f;
             float downindex = 0;
+            bool hasError = false;
             VersionInfoDll verinfo = SerializeHelper.FromJson<VersionInfoDll>(version.verInfo);
             string hotSavePath = Application.persistentDataPath.CombinePath("AssetBundles/Android");
             foreach (var hotfixFileName in verinfo.hotfixfiles)
             {
                 string hotFixURL = verinfo.url + "/" + verinfo.tag + "/" + hotfixFileName;
 
-                if (File.Exists(hotFixURL))
-                {
-                    File.Delete(hotFixURL);
-                }
                 string savepach = hotSavePath.CombinePath(hotfixFileName);
                 if (!FnIsInsideFolder(hotSavePath, savepach))
                 {
                     MyDebug.Log("热更文件路径无效:" + hotfixFileName);
                     continue;
+                }
+                if (File.Exists(savepach))
+                {
+                    File.Delete(savepach);
                 }
                 UnityWebRequest www = new UnityWebRequest(hotFixURL);
                 www.downloadHandler = new DownloadHandlerFile(savepach);
@@ -153,16 +158,22 @@ namespace QFramework.PerimeterGame
                 if (www.isHttpError || www.isNetworkError)
                 {
                     MyDebug.Log("热更下载错误:" + www.error);
+                    hasError = true;
                 }
                 else
                 {
                     downindex++;
                     Const.flt_Progress = downindex / verinfo.hotfixfiles.Count;
                 }
+                www.Dispose();
             }
-            string savePath = Application.persistentDataPath.CombinePath("AssetBundles/Android/hotfix.json");
-            SerializeHelper.SaveJson(version, savePath);
-            PolyData.SetVersion(version.ver);
+            // A failed file keeps the old version, so the next start downloads again.
+            if (!hasError)
+            {
+                string savePath = Application.persistentDataPath.CombinePath("AssetBundles/Android/hotfix.json");
+                SerializeHelper.SaveJson(version, savePath);
+                PolyData.SetVersion(version.ver);
+            }
 
             Const.flt_Progress = 1f;
         }

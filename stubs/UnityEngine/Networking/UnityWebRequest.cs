@@ -78,6 +78,13 @@ namespace UnityEngine.Networking
         {
             get { return isDone ? m_Transfer.error : null; }
         }
+
+        // Lets go of the handler and the upload; the request is not read after this.
+        public void Dispose()
+        {
+            downloadHandler = null;
+            m_Upload = null;
+        }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation

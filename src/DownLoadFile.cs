@@ -20,13 +20,14 @@ public class DownLoadFile
 
     public static IEnumerator DownLoadUnity(string url,string desFileName)
     {
-        OnDownloadProgressEvent = (string ss) => { Debuglog(ss); };
+        OnDownloadProgressEvent -= Debuglog;
+        OnDownloadProgressEvent += Debuglog;
         string path = url ;
         if (!File.Exists(desFileName))
         {
             UnityWebRequest request = UnityWebRequest.Get(path);
             yield return request.SendWebRequest();
-            if (request.isDone)
+            if (!request.isHttpError && !request.isNetworkError)
             {
                 int packLength = 20480;
                 byte[] dataSource = request.downloadHandler.data;
@@ -52,6 +53,7 @@ public class DownLoadFile
                     }
                 }
             }
+            request.Dispose();
         }
         if (OnDownloadCompleteEvent != null)
         {

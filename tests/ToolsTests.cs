@@ -192,6 +192,8 @@ public class ToolsTests
         File.WriteAllText(from, "changed");
         Run(() => DownLoadFile.DownLoadUnity(from, to));
         Assert.Equal(data, File.ReadAllBytes(to));
+        Run(() => DownLoadFile.DownLoadUnity(from + ".none", to + ".none"));
+        Assert.False(File.Exists(to + ".none"));
     }
 
     // Job 22: ConsoleCenter (exact key, one handler an owner, unregistering); MonoObjectPool; Singleton; LogicDataMgr.

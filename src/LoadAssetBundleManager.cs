@@ -84,7 +84,10 @@ public class LoadAssetBundleManager
             {
                 //临时依赖项，要释放掉
                 AssetBundle temp = FnLoadBundleByMemory(assetbundle_path + dps[i]);
-                tempDependsAb.Add(temp);//临时集合  
+                if (temp != null)
+                {
+                    tempDependsAb.Add(temp);//临时集合  
+                }
             }
 
         }   
@@ -101,6 +104,10 @@ public class LoadAssetBundleManager
     public  AssetBundle FnLoadBundleByWWW(string path, Hash128 hash)
     {
         WWW www = WWW.LoadFromCacheOrDownload(path,hash);
+        while (!www.isDone)
+        {
+            // The download runs on its own; the bundle is read once it is done.
+        }
         if (!(string.IsNullOrEmpty(www.error)))
         {
             Debug.Log("=======ww.error====== " + www.error);
@@ -143,7 +150,7 @@ public class LoadAssetBundleManager
     {
         //加载主的StreamingAssets包
         string mainpath = Util.DataPath + "StreamingAssets";
-        WWW mwww = WWW.LoadFromCacheOrDownload(mainpath, 0);
+        WWW mwww = new WWW(mainpath);
 
         yield return mwww;
         AssetBundleManifest mainfest = null;
@@ -157,7 +164,11 @@ public class LoadAssetBundleManager
             mainfest = (AssetBundleManifest)map.LoadAsset("AssetBundleManifest");
             map.Unload(false);
         }
-        // If the manifest request failed, mainfest is null and this throws.
+        mwww.Dispose();
+        if (mainfest == null)
+        {
+            yield break;
+        }
         string[] dps = mainfest.GetAllDependencies(bundle_name);//找出该资源包所有的依赖文件
         AssetBundle[] abs = new AssetBundle[dps.Length];
         for (int i = 0; i < dps.Length; i++)
@@ -167,6 +178,7 @@ public class LoadAssetBundleManager
             WWW dwww = WWW.LoadFromCacheOrDownload(dpath, hash);
             yield return dwww;
             abs[i] = dwww.assetBundle;
+            dwww.Dispose();
         }
 
         string path = Util.DataPath + bundle_name;
@@ -180,12 +192,11 @@ public class LoadAssetBundleManager
         else
         {
             var ab = www.assetBundle;
-            // Asset names and LoadAllAssets are assumed to line up by index; both are fetched
-            // again on every pass.
+            // The asset names are fetched again on every pass; each asset is loaded by its name.
             for (int i = 0; i < ab.GetAllAssetNames().Length; i++)
             {
                 string name = ab.GetAllAssetNames()[i];
-                string text = ab.LoadAllAssets()[i].ToString();
+                string text = ab.LoadAsset(name).ToString();
                 Debug.Log("name" + name);
                 string dir = Path.GetDirectoryName(name);
                 if (!Directory.Exists(dir))
@@ -198,9 +209,13 @@ public class LoadAssetBundleManager
             }
             ab.Unload(false);
         }
+        www.Dispose();
         foreach (var tempab in abs)
         {
-            tempab.Unload(false);
+            if (tempab != null)
+            {
+                tempab.Unload(false);
+            }
         }
 
     }

@@ -107,9 +107,16 @@ public class ToolsTests
         Assert.NotNull(abm.FnLoadAssetBundleByPath("prefab/ball.unity3d"));
         abm.FnClearDependsAssetBundle();
         Assert.DoesNotContain(logs, l => l.StartsWith("Error"));
+        File.Delete(ab + "x/m.unity3d");
+        Assert.NotNull(abm.FnLoadAssetBundleByPath("prefab/ball.unity3d"));
+        abm.FnClearDependsAssetBundle();
         Assert.Null(MyTools.FnLoadResourcesObj("", "Prefab/None"));
         Assert.Equal("hello", ((TextAsset)abm.FnLoadBundleByFile(ab + "data/n.unity3d").LoadAsset("note")).text);
-        Assert.NotNull(abm.FnLoadBundleByWWW(ab + "data/n.unity3d", default(Hash128)));
+        using (VersionServer server = new VersionServer(ab + "info.json", 0, l => { }))
+        {
+            server.Start();
+            Assert.NotNull(abm.FnLoadBundleByWWW("http://127.0.0.1:" + server.Port + "/data/n.unity3d", default(Hash128)));
+        }
         string cwd = Environment.CurrentDirectory;
         Environment.CurrentDirectory = folder;
         try

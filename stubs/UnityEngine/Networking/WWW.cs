@@ -10,7 +10,7 @@ namespace UnityEngine
         private bool m_BundleRead;
         private string m_BundleError;
 
-        private WWW(string url)
+        public WWW(string url)
         {
             m_Transfer = WebLoader.Start(url, "GET", null, null, null, null);
         }
@@ -34,6 +34,17 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return !m_Transfer.done; }
+        }
+
+        public bool isDone
+        {
+            get { return m_Transfer.done; }
+        }
+
+        // Lets go of the downloaded data; a bundle already read stays.
+        public void Dispose()
+        {
+            m_Transfer.body = null;
         }
 
         public string error

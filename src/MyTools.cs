@@ -139,7 +139,7 @@ public class MyTools
 
     /// <summary>
     /// More than four parts or any non-numeric part gives 0. At least three parts are expected;
-    /// only the first three are weighted. Example: "1.2.3" gives 10000 + 2000 + 300 = 12300.
+    /// only the first three are weighted, each part up to 999. Example: "1.2.3" gives 1000000 + 2000 + 3 = 1002003.
     /// </summary>
     public static int FnGetVersionByString(string version)
     {
@@ -159,7 +159,7 @@ public class MyTools
                 return 0;
             }
         }
-        int value = Int32.Parse(str_arr[0]) * 10000 + Int32.Parse(str_arr[1]) * 1000 + Int32.Parse(str_arr[2]) * 100;
+        int value = Int32.Parse(str_arr[0]) * 1000000 + Int32.Parse(str_arr[1]) * 1000 + Int32.Parse(str_arr[2]);
         return value;
     }
 
@@ -202,6 +202,7 @@ public class MyTools
         if (_loader != null)
         {
             _loader.Recycle2Cache();
+            _loader = null;
         }
     }
 
@@ -264,6 +265,7 @@ public class MyTools
         req.downloadHandler = new DownloadHandlerFile(temp_path);
 
         yield return req.SendWebRequest();
+        req.Dispose();
 
         yield break;
     }
@@ -424,6 +426,7 @@ public class MyTools
                 }
                 value = sr.ReadLine();
             }
+            sr.Close();
 
             FnAddPackageTimeInfo("MyTools.LoadTxtInPath:Data_" + resname + " 03");
             string[][] ret_arr = new string[temp_list_arr.Count][];
@@ -445,7 +448,7 @@ public class MyTools
 
     /// <summary>
     /// Loads the TextAsset "Data_" + resname via ResKit, drops '\r', skips empty lines and lines
-    /// starting with ';', and splits each remaining line on ';'.
+    /// starting with ';', and splits each remaining line on ';'. Returns null if the table is missing.
     /// </summary>
     public static string[][] LoadTxtInResources(string resname)
     {
@@ -455,6 +458,7 @@ public class MyTools
         if (text == null)
         {        
             MyDebug.LogError("路径下没有该表:" + resname);
+            return null;
         }
         string[] split_arr1 = text.text.Replace("\r", "").Split('\n');
 
@@ -502,6 +506,7 @@ public class MyTools
         if (text == null)
         {
             MyDebug.LogError("路径下没有该表:" + resname);
+            return null;
         }
         return text.text;
     }

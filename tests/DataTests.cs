@@ -27,6 +27,7 @@ public class DataTests
         File.WriteAllText(Util.DataPath + "Data/Data_Lv.txt", "Lv = {\n[1] = {id=1;name=\"假\";};\n-- x\n[2] = {id=2;name=\"长\";};\n}\n");
         Assert.Equal(new[] { new[] { "id", "name" }, new[] { "1", "假" }, new[] { "2", "长" } }, MyTools.LoadTxtInPath("Lv"));
         Assert.Null(MyTools.LoadTxtInPath("None"));
+        Assert.True(MyTools.LoadTxt("None") == null && MyTools.LoadTxtInResourcesToString("None") == null);
     }
 
     // Job 18: DataControlMgr loads a control at the first request; Global, level and FB look-ups.

@@ -54,9 +54,10 @@ public class ToolsTests
     public void MyToolsHelpers()
     {
         Reset();
-        Assert.Equal(12000, MyTools.FnGetVersionByString("1.2.0.1"));
+        Assert.Equal(1002000, MyTools.FnGetVersionByString("1.2.0.1"));
         Assert.Equal(0, MyTools.FnGetVersionByString("1.2.0.1.5"));
         Assert.Equal(0, MyTools.FnGetVersionByString("1.x.0"));
+        Assert.True(MyTools.FnGetVersionByString("2.0.0") > MyTools.FnGetVersionByString("1.10.0"));
         DateTime t = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         Assert.Equal(1577836800L, MyTools.DateTimeToUnixTimestamp(t));
         Assert.Equal(t, MyTools.UnixTimestampToDateTime(t, 1577836800L));

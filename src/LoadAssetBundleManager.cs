@@ -55,11 +55,15 @@ public class LoadAssetBundleManager
         string assetbundle_path = Util.DataPath;
 
         // The manifest is read once from the main bundle and cached; if that file is missing,
-        // mainab is null and this throws.
+        // there is no bundle to give.
         if (manifest == null)//如果不存在，先申请主的固定加载资源
         {
             string main = assetbundle_path + "StreamingAssets";
             AssetBundle mainab = FnLoadBundleByMemory(main);
+            if (mainab == null)
+            {
+                return null;
+            }
             this.manifest = (AssetBundleManifest)mainab.LoadAsset("AssetBundleManifest");
             mainab.Unload(false);
         }

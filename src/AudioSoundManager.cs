@@ -90,7 +90,7 @@ public class AudioSoundManager : MonoBehaviour
     /// 0~1
     /// </summary>
     /// <param name="value"></param>
-    public void FnSetBgVolume(int value, bool doTween = false)
+    public void FnSetBgVolume(float value, bool doTween = false)
     {
         if (doTween)
         {
@@ -227,7 +227,7 @@ public class AudioSoundManager : MonoBehaviour
     /// 设置音效播放音量
     /// </summary>
     /// <param name="value"></param>
-    public void FnSetEffectVolume(int value, bool tween = false)
+    public void FnSetEffectVolume(float value, bool tween = false)
     {
         foreach (var VARIABLE in Dic_EffectClip)
         {

@@ -90,9 +90,9 @@ public class ComponentTests
             Engine.Run(0.5f);
             Assert.True(bg.isPlaying);
             Assert.Equal(0.05f, bg.volume, 0.002f);
-            audio.FnSetBgVolume(1);
+            audio.FnSetBgVolume(0.5f);
             Engine.Run(1f);
-            Assert.Equal(1f, bg.volume);
+            Assert.Equal(0.5f, bg.volume);
             audio.FnPlayEffect("Audio_Eat");
             audio.FnSetEffectOnOff(false);
             AudioSource eat = audio.transform.Find("Sound_Effect").GetComponent<AudioSource>();

@@ -182,7 +182,8 @@ public class XPageScrollRect : ScrollRect
         CurPage = curPage;
         PageWidth = pageWidth;
         PageMoveTime = moveTime;
-        MinPageMoveDis = Screen.width / 3;
+        // Without a given distance, a third of the screen width turns the page.
+        MinPageMoveDis = minPageMoveDis > 0 ? minPageMoveDis : Screen.width / 3;
         TurningPage();
     }
     //设置滑动的速度

@@ -150,7 +150,7 @@ public class EffectTests
         Assert.Equal(1, ended);
     }
 
-    // Job 26: XPageScrollRect turns on a long drag, not a slow short one, and by TuningPage.
+    // Job 26: XPageScrollRect turns on a long drag, not a slow short one, and by TuningPage; a given distance turns on a short one.
     [Fact]
     public void PageScrollTurnsPages()
     {
@@ -168,6 +168,10 @@ public class EffectTests
         Engine.Run(0.5f);
         Assert.Equal("0112", pages);
         Assert.Equal(new Vector2(-1500, 0), scroll.content.anchoredPosition);
+        scroll.SetTurningPage(750, 0.3f, 3, 50, 2);
+        HostInput.Drag(view.gameObject, new Vector2(100, 0), 60);
+        Engine.Run(0.5f);
+        Assert.Equal(new Vector2(-750, 0), scroll.content.anchoredPosition);
     }
 
     // Job 26: UICharArtFontBind lays out the lower-cased letters centred in a row.

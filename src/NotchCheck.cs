@@ -136,7 +136,8 @@ public class NotchCheck : MonoBehaviour
 
         for (int i = 0; i < tempList.Count; i++)
         {
-            if (tempList[i].bindObj != null)
+            // A destroyed component only equals null through UnityEngine.Object, so it is dropped here.
+            if (tempList[i].bindObj is Object bound ? bound != null : tempList[i].bindObj != null)
             {
                 switch (tempList[i].bindPos)
                 {

@@ -172,7 +172,7 @@ public class ComponentTests
         Assert.Equal(Color.white, image.color);
     }
 
-    // Job 27: NotchFitBind moves off the notch, again when the safe area changes; an AnchorTop bar lowers its top edge.
+    // Job 27: NotchFitBind moves off the notch, again when the safe area changes; an AnchorTop bar lowers its top edge; a destroyed entry gets no call.
     [Fact]
     public void NotchFitBindFollowsTheSafeArea()
     {
@@ -188,10 +188,16 @@ public class ComponentTests
         corner.anchoredPosition = new Vector2(10, 20);
         corner.gameObject.AddComponent<NotchFitBind>();
         Assert.Equal(new Vector2(-40, -68), corner.anchoredPosition);
+        GameObject gone = new GameObject("Gone");
+        int calls = 0;
+        NotchCheck.Instance.AddScreenFit(gone, v => calls++, NotchCheck.ScreenFitPos.Top);
+        UnityEngine.Object.Destroy(gone);
+        Engine.Frame();
         Screen.safeArea = new Rect(0, 0, 750, 1300);
         Engine.Frame();
         Assert.Equal(new Vector2(10, -14), corner.anchoredPosition);
         Assert.Equal(new Vector2(50, 16), bar.offsetMax);
+        Assert.Equal(1, calls);
     }
 
     // Job 27: CutTheScene insets the UI root by 44; FullTheScene grows a right-anchored rect by 44.

@@ -22,7 +22,7 @@ namespace LORSAFEN.UI
         /// 总显示的角度范围
         /// </summary>
         [Header("总显示的角度范围")]
-        [Range(0, Mathf.PI * 2)]
+        [Range(0, 360)]
         public float IntervalDegree = 360f;
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace LORSAFEN.UI
         /// 起始位置的角度
         /// </summary>
         [Header("起始位置的角度")]
-        [Range(0, Mathf.PI * 2)]
+        [Range(0, 360)]
         public float StartDegree = 0;
 
         /// <summary>

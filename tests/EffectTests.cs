@@ -112,7 +112,7 @@ public class EffectTests
         Engine.Frame();
         IEnumerable<string> centres = circle.builtVertices.Select((v, i) => (v.position, quad: i / 6)).GroupBy(v => v.quad, v => v.position)
             .Select(q => (Math.Round(q.Distinct().Average(p => p.x)) + 0) + " " + (Math.Round(q.Distinct().Average(p => p.y)) + 0));
-        Assert.Equal(new[] { "0 50", "0 50", "-50 0" }, centres);
+        Assert.Equal(new[] { "0 50", "-50 0" }, centres);
     }
 
     // Job 26: ImageHollowOut lets clicks through its hole; the material gets the hole.

@@ -66,7 +66,7 @@ namespace LORSAFEN.UI
             List<UIVertex> total = new List<UIVertex>();
             // One instance is reused; each call overwrites its fields.
             OffsetData offsetData = new OffsetData();
-            for (int i = 0; i <= copyNum; i++)
+            for (int i = 1; i <= copyNum; i++)
             {
                 if (GetVectorDistributeInCycle(offsetData, copyNum, i))
                 {

@@ -233,12 +233,11 @@ public class AudioSoundManager : MonoBehaviour
         {
             if (tween)
             {
-                VARIABLE.Value.DOKill();
-                VARIABLE.Value.volume = value;
+                VARIABLE.Value.DOFade(value, 1);
             }
             else
             {
-                VARIABLE.Value.DOFade(value, 1);
+                VARIABLE.Value.DOKill();
                 VARIABLE.Value.volume = value;
             }
         }

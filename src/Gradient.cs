@@ -142,7 +142,7 @@ public class Gradient : BaseMeshEffect
             {
                 outLine = this.gameObject.GetComponent<Outline>();
             }
-            if (outLine != null)
+            if (outLine != null && text != null)
             {
                 outLine_color = outLine.effectColor;
                 outLine_color.a = text.color.a;

@@ -164,7 +164,8 @@ public class ImageAnimation : MonoBehaviour
         // past the end, so every later Update returns here again.
         if (iFrame >= FrameCount)
         {
-            if (isLoop)
+            // An empty list has no frame to loop back to, so it ends as a one-shot play does.
+            if (isLoop && FrameCount > 0)
             {
                 iFrame = 0;
             }

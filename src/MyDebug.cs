@@ -121,6 +121,7 @@ public class MyDebug : MonoBehaviour {
     void OnDestroy()
     {
         m_self = null;
+        Application.logMessageReceived -= this.ProcessExceptionReport;
     }
 
     void OnGUI()

@@ -121,9 +121,7 @@ public class NotchCheck : MonoBehaviour
 
     private void DoAllFit(Rect safeArea, float width, float height)
     {
-        if (safeArea.width == width && safeArea.height == height)
-            return;
-
+        // A full-screen safe area still calls back, with zero offsets, so shifted objects return.
         var tempList = screenFitList;
         screenFitList = new List<ScreenFit>();
 

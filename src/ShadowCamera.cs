@@ -12,6 +12,7 @@ public class ShadowCamera : MonoBehaviour
     Transform tr_Camera;
 
     RenderTexture rt_Depth;
+    Material mat_Projector;
 
     Transform tr_FollowPlayer;
     Projector projector;
@@ -77,10 +78,18 @@ public class ShadowCamera : MonoBehaviour
         projector.orthographic = ca_Shadow.orthographic;
         projector.orthographicSize = ca_Shadow.orthographicSize;
         projector.material = new Material(Shader.Find("Xy/ShadowProjector"));
+        mat_Projector = projector.material;
         // Inverted mask: every layer except ShadowReceiver is ignored.
         projector.ignoreLayers = ~(LayerMask.GetMask(new string[] { "ShadowReceiver" }));
         projector.material.SetTexture("_ShadowTex", rt_Depth);
         SetShader();
+    }
+
+    void OnDestroy()
+    {
+        // Made with new, so they are not freed with the object.
+        Destroy(rt_Depth);
+        Destroy(mat_Projector);
     }
 
     void Update()

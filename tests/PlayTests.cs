@@ -59,7 +59,7 @@ public class PlayTests
         return new[] { item.Img_Score1, item.Img_Score2, item.Img_Score3 }.Count(i => i.sprite == item.Img_LightScore.sprite);
     }
 
-    // Job 8: the drag aims (arrow Step1/2/3, dotted preview); a long one shoots and eats a same-reading ball.
+    // Job 8: the drag aims (arrow Step1/2/3, dotted preview ending at the ball it hits); a long one shoots and eats a same-reading ball.
     [Fact]
     public void DragAimsShootsAndEats()
     {
@@ -77,7 +77,8 @@ public class PlayTests
         {
             steps.Add(string.Concat(new[] { "Step1", "Step2", "Step3" }.Where(s => pull.gameObject.activeSelf && pull.Find(s).localScale == Vector3.one)));
             PolyphoneDottedUI dots = Game.Panel<PolyphoneDottedUI>();
-            dotted |= dots != null && dots.Rt_PointRoot.gameObject.activeInHierarchy && dots.mData.DemonstrateObject.transform == cue && Vector2.Angle(dots.mData.Dir, aim) < 1f;
+            dotted |= dots != null && dots.Rt_PointRoot.gameObject.activeInHierarchy && dots.mData.DemonstrateObject.transform == cue && Vector2.Angle(dots.mData.Dir, aim) < 1f
+                && (dots.Rt_PointRoot.GetChild(dots.Rt_PointRoot.childCount - 1).position - ball.position).magnitude < 1f;
         };
         Engine.FrameUpdated += look;
         HostInput.Drag(op.gameObject, -aim.normalized * 250);

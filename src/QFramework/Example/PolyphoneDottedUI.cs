@@ -96,9 +96,11 @@ namespace QFramework.Example
 
         void Update()
         {
-            // The probe is moved to DemonstrateObject every frame, so the dots sample that
-            // object's position, not the probe body's own motion.
-            RigiPoint.selfRect.position = mData.DemonstrateObject.transform.position;
+            // The probe flies free while the dots are sampled, then rests on DemonstrateObject.
+            if (mPointAnchorPosList.Count >= PointList.Count)
+            {
+                RigiPoint.selfRect.position = mData.DemonstrateObject.transform.position;
+            }
         }
 
         private int mPointCount = 40;

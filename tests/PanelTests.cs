@@ -191,7 +191,7 @@ public class PanelTests
         Assert.Equal(1, Ads("LoadRewardVideoAd"));
     }
 
-    // Job 13: a failed level costs 5; the time the game was closed and game time bring points back; the ad adds 10, capped.
+    // Job 13: a failed level costs 5; the time the game was closed and game time bring points back, each once; the ad adds 10, capped.
     [Fact]
     public void StaminaComesBack()
     {
@@ -218,6 +218,9 @@ public class PanelTests
         Assert.StartsWith("00:0", Game.Panel<PolyphonePhysicalUI>().Txt_RecoveryTime.text);
         Engine.Run(10f);
         Assert.True(Shown("28/30"));
+        Engine.ApplicationPause(true);
+        Engine.ApplicationPause(false);
+        Assert.Equal(28, Data.ResidualPhysical);
         Game.Click(Forward + "PolyphonePhysicalUI/Btn_LookAd", 2f);
         Assert.Null(Game.Panel<PolyphonePhysicalUI>());
         Assert.Equal(30, Data.ResidualPhysical);

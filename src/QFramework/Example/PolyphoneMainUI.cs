@@ -256,6 +256,11 @@ namespace QFramework.Example
 
 				FnSaveLevelCache();
 			}
+			else
+			{
+				// Saved on the way out too, so the resume counts from the points already credited.
+				FnSaveLevelCache();
+			}
 		}
 
 		#endregion

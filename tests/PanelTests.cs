@@ -94,7 +94,7 @@ public class PanelTests
         Assert.Equal(25, Data.ResidualPhysical);
     }
 
-    // Jobs 10, 12, 13: offline, no fill or no ad platform, the revive, hint and stamina panels say why.
+    // Jobs 10, 12, 13: offline, no fill or no ad platform, the revive, hint and stamina panels say why; Revive can be tried again.
     [Theory]
     [InlineData("revive", "offline", "当前未联网，无法获取广告！")]
     [InlineData("revive", "nofill", "当前无广告，请稍后再试！")]
@@ -133,6 +133,7 @@ public class PanelTests
         Assert.True(Shown(text));
         Assert.Equal(0, Ads("RewardVideoAd.Show"));
         Assert.Null(Game.Panel<LoadingMaskUI>());
+        Assert.True(panel != "revive" || Game.Find(click).activeInHierarchy);
     }
 
     // Job 11: the pause panel freezes balls and crown timer; Continue, sound switch, Retry and Back.

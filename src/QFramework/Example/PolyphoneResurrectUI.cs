@@ -55,7 +55,8 @@ namespace QFramework.Example
 
 		void FnDoLookAd()
 		{
-			// The revive button is hidden first so the ad cannot be asked for twice.
+			// The revive button is hidden first so the ad cannot be asked for twice; a failed ask
+			// shows it again.
 			Btn_FuHuo.SetActive(false);
 			PolyphoneLogicData polyData = LogicDataMgr.Instance.GetLogicData<PolyphoneLogicData>();
             if (polyData.Int_AdPlatform == 0)
@@ -68,6 +69,7 @@ namespace QFramework.Example
                 if (Application.internetReachability == NetworkReachability.NotReachable)
                 {
 					Txt_Title.text = "当前未联网，无法获取广告！";
+					Btn_FuHuo.SetActive(true);
                 }
                 else
                 {
@@ -90,6 +92,7 @@ namespace QFramework.Example
 						{
 							UIManager.Instance.CloseUI<LoadingMaskUI>();
 							Txt_Title.text = "当前无广告，请稍后再试！";
+							Btn_FuHuo.SetActive(true);
 						}
 					});
                 }

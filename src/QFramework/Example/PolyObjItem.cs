@@ -2,6 +2,7 @@ using QFramework.Example;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -249,11 +250,11 @@ namespace QFramework.Example
                                     var ctrlMove = go.AddComponent<PolyBarrierController>();
                                     var strListMove = strList[i].Split(',');
                                     //初始位置
-                                    Vector2 m_pos = new Vector2(float.Parse(strListMove[0]), float.Parse(strListMove[1]));
+                                    Vector2 m_pos = new Vector2(float.Parse(strListMove[0], CultureInfo.InvariantCulture), float.Parse(strListMove[1], CultureInfo.InvariantCulture));
                                     //移动方向
-                                    Vector2 m_dir = new Vector2(float.Parse(strListMove[2]), float.Parse(strListMove[3]));
+                                    Vector2 m_dir = new Vector2(float.Parse(strListMove[2], CultureInfo.InvariantCulture), float.Parse(strListMove[3], CultureInfo.InvariantCulture));
                                     //移动速度
-                                    float m_speed = float.Parse(strListMove[4]);
+                                    float m_speed = float.Parse(strListMove[4], CultureInfo.InvariantCulture);
                                     //创建墙体的时候，添加组件，赋值。
                                     ctrlMove.FnSetMove(m_pos, m_dir, m_speed);
                                     break;
@@ -262,20 +263,20 @@ namespace QFramework.Example
                                     var strListRotation = strList[i].Split(',');
                                     //中心点
                                     Vector2 r_center =
-                                        new Vector2(float.Parse(strListRotation[0]), float.Parse(strListRotation[1]));
+                                        new Vector2(float.Parse(strListRotation[0], CultureInfo.InvariantCulture), float.Parse(strListRotation[1], CultureInfo.InvariantCulture));
                                     //移动半径
-                                    float r_radius = float.Parse(strListRotation[2]);
+                                    float r_radius = float.Parse(strListRotation[2], CultureInfo.InvariantCulture);
                                     //初始角度
-                                    float r_angle = float.Parse(strListRotation[3]);
+                                    float r_angle = float.Parse(strListRotation[3], CultureInfo.InvariantCulture);
                                     //角速度
-                                    float r_speed = float.Parse(strListRotation[4]);
+                                    float r_speed = float.Parse(strListRotation[4], CultureInfo.InvariantCulture);
                                     //创建墙体的时候，添加组件，赋值。
                                     ctrlRotation.FnSetRotation(r_center, r_radius, r_angle, r_speed);
                                     break;
                                 case 3:
                                     //缩放
                                     var strListScale = strList[i].Split(',');
-                                    Vector3 scale = new Vector3(float.Parse(strListScale[0]), float.Parse(strListScale[1]), 1.0f);
+                                    Vector3 scale = new Vector3(float.Parse(strListScale[0], CultureInfo.InvariantCulture), float.Parse(strListScale[1], CultureInfo.InvariantCulture), 1.0f);
                                     go.transform.localScale = scale;
                                     break;
                             }

@@ -262,10 +262,10 @@ namespace QFramework.Example
 
 		/// <summary>
 		/// Projects the drag onto dir and keeps at least 0.01 of it, so a drag away from the target
-		/// still aims at it. E.g. dot 50 with dir length 5 gives a vector of length 50 along dir.
+		/// still aims at it. E.g. a 50-pixel drag along dir gives a vector of length 50 along dir.
 		/// </summary>
 		private Vector2 FnForwardForce(Vector2 dragDir,Vector2 dir){
-			return Mathf.Max(0.01f, Vector2.Dot(dragDir, dir)) * dir.normalized;
+			return Mathf.Max(0.01f, Vector2.Dot(dragDir, dir.normalized)) * dir.normalized;
 		}
 
 		/// <summary>

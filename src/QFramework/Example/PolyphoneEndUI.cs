@@ -117,6 +117,11 @@ namespace QFramework.Example
 
         protected override void OnBeforeDestroy()
         {
+            // The halo's own material of a failed result goes with the panel.
+            if (mData.Score <= 0)
+            {
+                Destroy(Tr_GuangQuan.material);
+            }
             base.OnBeforeDestroy();
         }
 
